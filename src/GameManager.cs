@@ -1,0 +1,46 @@
+using UnityEngine;
+using UnityEngine.Advertisements;
+
+public class GameManager : Manager<GameManager> 
+{
+	public bool isMultiplayer = true;
+
+	protected override void ManagerAwake()
+	{
+		base.ManagerAwake();
+
+		DontDestroyOnLoad(this);
+	}
+
+	public void OnEnable()
+	{
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
+	}
+
+	public void Begin()
+	{
+		if(isMultiplayer)
+		{
+		}
+		else
+		{
+		}
+	}
+	bool isInit = false;
+	void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+	{
+		if (scene.buildIndex == 2) 
+		{
+			if (!isInit)
+			{
+				Advertisement.Initialize("YOUR_ADS_GAME_ID");
+				isInit = true;
+				Manager<MainMenu>.GetInstance().OpenPage(MainMenu.Pages.HomePage);
+			}
+			else
+			{
+				Manager<AuthManager>.GetInstance().ReloadData();
+			}
+		}
+	}
+}
