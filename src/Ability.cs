@@ -17,6 +17,9 @@ public class Ability : MonoBehaviour {
     protected CameraRig cameraRig;
     protected Transform camPivot;
     protected PlayerInventory playerInventory;
+
+    //Animator layer the full body abilities (Combat, Death, Dodge) play on
+    protected int anim_MotionLayer = (int)MotionController.CharacterLayer.FullBody;
     
     //Ability action variables
     private bool hasInit = false;

@@ -26,7 +26,7 @@ public class CreateMatchSubPage : MonoBehaviour {
 		string _roomName = roomName.text;
 		int _mode = Mode.value;
 		int _maxPlayer = getMaxPlayer(MaxPlayer.value);
-		PhotonNetworkManager.GetInstance().CreateRoom(1, _maxPlayer, _roomName, "m");
+		PhotonNetworkManager.GetInstance().CreateRoom(_mode, _maxPlayer, _roomName, "m");
 	
 	}
 

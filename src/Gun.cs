@@ -167,7 +167,7 @@ public class Gun : MonoBehaviour {
 	}
 	
 	void LocalHit(RaycastHit hit)	{
-		if(  hit.transform.tag == "HitBox"	){
+		if(  hit.transform.tag == "Hitbox"	){
 		} else	{
 			LocalImpact(hit);
 		}

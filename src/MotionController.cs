@@ -57,6 +57,8 @@ public class MotionController : MonoBehaviour {
         RightArmAdditive
     }
 
+    public enum ExtraLayers { IK = 7 }
+
     /// <summary>
     /// Must be called before any other member. It caches the Animator and CharacterController on
     /// this object and creates the layer blender.
@@ -373,6 +375,11 @@ public class MotionController : MonoBehaviour {
     {
 
         animator.CrossFade(stateName, transitionDuration, layer);
+    }
+    public void crossFade(int stateName, float transitionDuration)
+    {
+
+        animator.CrossFade(stateName, transitionDuration, 0);
     }
 #endregion
 

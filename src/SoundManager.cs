@@ -83,7 +83,7 @@ public class SoundManager : Manager<SoundManager> {
             return false;
 
         SoundManager.Instance.musicOn = !SoundManager.Instance.musicOn;
-        UserManager.GetInstance().SetSound(SoundManager.Instance.musicOn);
+        UserManager.GetInstance().SetMusic(SoundManager.Instance.musicOn);
 
         return SoundManager.Instance.musicOn;
     }

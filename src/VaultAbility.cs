@@ -312,7 +312,7 @@ public class VaultAbility : Ability
                     
                 }
 
-                Vector3 point = (currMotion.matchRoot[index].pointType == MatchMotion.MatchPoint.Ledge) ? ledgePoint : landPoint;
+                Vector3 point = (currMotion.matchRoot[index].pointType == MatchRoot.PointType.Ledge) ? ledgePoint : landPoint;
 
                 // Offsets follow the facing captured when the ability started, not the current
                 // rotation.
@@ -389,7 +389,7 @@ public class VaultAbility : Ability
                     return;
                 }
 
-                Vector3 point = (currMotion.matchRoot[0].pointType == MatchMotion.MatchPoint.Ledge) ? ledgePoint : landPoint;
+                Vector3 point = (currMotion.matchRoot[0].pointType == MatchRoot.PointType.Ledge) ? ledgePoint : landPoint;
 
                 point += playerRotation * currMotion.matchRoot[0].offset;
 

@@ -1,0 +1,4 @@
+namespace GameMenuSpace
+{
+	public enum Pages { SpawnMenu, GamePlayMenu, GameOver }
+}

@@ -1,0 +1,4 @@
+namespace OneShotMP
+{
+	public enum Team { None, Free, Red, Blue }
+}

@@ -1,0 +1,1 @@
+public enum WeaponType { Unarmed, Melee, Pistol, Rifle }

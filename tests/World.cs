@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+// Runs the game as the start joins it, on a fresh data folder, with fixed frames and a fixed random seed.
+public class World
+{
+	public readonly string DataFolder;
+	public readonly Commands Commands = new Commands();
+
+	public World(string dataFolder = null)
+	{
+		DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataFolder);
+		Engine.Reset();
+		PhotonNetwork.Reset();
+		ResetStatics();
+		UnityEngine.Random.InitState(7);
+		Scenes.Register();
+		Engine.LoadScene(0);
+		Engine.Step();
+	}
+
+	// A new run of the program on the same data folder.
+	public World Restart() { return new World(DataFolder); }
+
+	// Static fields of the game start over as in a new process.
+	static void ResetStatics()
+	{
+		foreach (Type t in typeof(AuthManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+		{
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			t.TypeInitializer?.Invoke(null, null);
+		}
+	}
+
+	public string Do(params string[] lines) { return string.Concat(lines.Select(Commands.Execute)); }
+
+	public void Wait(float seconds) { Engine.Run(seconds); }
+
+	public static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	public static string TextOf(string name) { return Commands.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
+}
