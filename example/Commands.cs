@@ -6,6 +6,7 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 // The start's typed commands; each returns what changed on screen (or what `show` and `where` ask for).
 public class Commands

@@ -127,7 +127,7 @@ public class WeaponManager : Manager<WeaponManager> {
                 selectedIndex.secondarySelection = i;
             }
         }
-        selectedWeapons = defaultWeapons;
+        selectedWeapons = new WeaponSelection { primarySelection = defaultWeapons.primarySelection, secondarySelection = defaultWeapons.secondarySelection };
     }
 
     [EasyEditor.Inspector]
@@ -206,7 +206,7 @@ public class WeaponManager : Manager<WeaponManager> {
                 selectedIndex.secondarySelection = i;
             }
         }
-        selectedWeapons = defaultWeapons;
+        selectedWeapons = new WeaponSelection { primarySelection = defaultWeapons.primarySelection, secondarySelection = defaultWeapons.secondarySelection };
 
         WeaponSaveData savedWeaponData = new WeaponSaveData
         {
