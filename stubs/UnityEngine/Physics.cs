@@ -118,7 +118,7 @@ namespace UnityEngine
 			{
 				if (Mathf.Abs(d[i]) < 1e-8f)
 				{
-					if (Mathf.Abs(o[i]) > h[i]) return false;
+					if (Mathf.Abs(o[i]) > h[i] + 1e-4f) return false;
 					continue;
 				}
 				float t1 = (-h[i] - o[i]) / d[i], t2 = (h[i] - o[i]) / d[i];
