@@ -51,7 +51,10 @@ public class Commands
 					h.GetComponent<IEndDragHandler>()?.OnEndDrag(e);
 					break;
 				case "key": Input.SetKey(w[1], w[2] == "down"); break;
-				case "axis": Input.SetAxis(w[1], Number(w[2])); break;
+				case "axis":
+					string[] a = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+					Input.SetAxis(string.Join(" ", a.Skip(1).Take(a.Length - 2)), Number(a[a.Length - 1]));
+					break;
 				case "wait": Engine.Run(Number(w[1])); break;
 				case "show": screen = Screen(); return string.Join("", screen.Select(s => s + "\n"));
 				case "where":

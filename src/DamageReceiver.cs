@@ -72,7 +72,7 @@ public class DamageReceiver : Photon.PunBehaviour
 			int damageAmount = amount;
 			int health = (byte)photonView.owner.CustomProperties["PlayerHP"];
 			health -= damageAmount;
-			Net_UpdateHealth((byte)health);
+			Net_UpdateHealth((byte)Mathf.Max(health, 0));
 			if(health <= 0)
 			{
 				health = 0;

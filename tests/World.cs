@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -28,20 +29,26 @@ public class World
 	// A new run of the program on the same data folder.
 	public World Restart() { return new World(DataFolder); }
 
-	// Static fields of the game start over as in a new process.
+	static readonly System.Collections.Generic.Dictionary<FieldInfo, object> initial = new System.Collections.Generic.Dictionary<FieldInfo, object>();
+
+	// Static fields of the game start over from their first values, as in a new process.
 	static void ResetStatics()
 	{
 		foreach (Type t in typeof(AuthManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
-		{
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			t.TypeInitializer?.Invoke(null, null);
-		}
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, initial.TryGetValue(f, out object v) ? v : initial[f] = f.GetValue(null));
 	}
 
 	public string Do(params string[] lines) { return string.Concat(lines.Select(Commands.Execute)); }
 
 	public void Wait(float seconds) { Engine.Run(seconds); }
+
+	// The PlayFab stand-in's stored account of a user (Data, Statistics, Currency), read from the data folder.
+	public JsonElement Account(string userName)
+	{
+		JsonElement accounts = JsonDocument.Parse(File.ReadAllText(Path.Combine(DataFolder, "playfab.json"))).RootElement.GetProperty("Accounts");
+		return accounts.EnumerateObject().Select(a => a.Value).First(a => a.GetProperty("Username").GetString() == userName);
+	}
 
 	public static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 

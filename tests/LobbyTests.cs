@@ -1,0 +1,147 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Issue 5: the multiplayer lobby (J11) and the match start (J12).
+public class LobbyTests
+{
+	// An active page or Text of that name.
+	internal static bool Shown(string name) { return Commands.Screen().Any(s => s == "page " + name || s.StartsWith(name + ": ")); }
+
+	// Guest, the multiplayer page and a region: the lobby's menu sub page.
+	static World Lobby()
+	{
+		World w = new World();
+		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "choose RegionDropdown 1", "wait 0.2");
+		return w;
+	}
+
+	// Hosts a match from the lobby, leaves another player in it and comes back to the lobby through the main menu.
+	static void Host(World w, string room, int mode, int maxIndex, bool open)
+	{
+		w.Do("click OpenCreateMatchButton", "type RoomNameField " + room, "choose ModeDropdown " + mode,
+			"choose MaxPlayerDropdown " + maxIndex, "click CreateButton", "wait 0.5");
+		PhotonNetwork.AddRemotePlayer("Bob");
+		PhotonNetwork.room.IsOpen = open;
+		PhotonNetwork.LeaveRoom();
+		LevelManager.GetInstance().LoadLevel(LevelManager.Levels.MainMenu);
+		w.Do("wait 0.5", "click MultiplayerButton", "choose RegionDropdown 1", "wait 0.2");
+	}
+
+	[Fact]
+	public void J11_Lobby_RegionConnects_BackDisconnects_CreateMakesRoomOfChosenModeAndSize()
+	{
+		World w = Lobby();
+		Assert.True(PhotonNetwork.connected);
+		Assert.True(Shown("LobbyPage"));
+		w.Do("click LobbyBackButton", "wait 0.2");
+		Assert.False(PhotonNetwork.connected);
+		Assert.True(Shown("MainPage"));
+
+		w.Do("click MultiplayerButton", "choose RegionDropdown 2", "wait 0.2", "click OpenCreateMatchButton",
+			"type RoomNameField Alpha", "choose ModeDropdown 0", "choose MaxPlayerDropdown 2", "click CreateButton", "wait 0.5");
+		Room room = PhotonNetwork.room;
+		Assert.Equal("Alpha", room.Name);
+		Assert.Equal(8, room.MaxPlayers);
+		Assert.Equal((byte)0, room.CustomProperties["GameMode"]);
+		Assert.Equal("m", room.CustomProperties["LevelName"]);
+	}
+
+	[Fact]
+	public void J11_FailedConnection_RegionNone_ReturnsToRegionPage()
+	{
+		World w = new World();
+		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "choose RegionDropdown 4", "wait 0.2");
+		Assert.False(PhotonNetwork.connected);
+		Assert.True(Shown("RegionPage"));
+		Assert.False(Shown("LobbyPage"));
+	}
+
+	[Fact]
+	public void J11_JoinRandom_NoOpenRoomOfThatMode_TellsPlayerAndStays_ElseJoins()
+	{
+		World w = Lobby();
+		Host(w, "Alpha", 1, 0, true);
+		w.Do("click OpenCreateMatchButton", "click JoinRandomButton0", "wait 0.2");
+		Assert.False(PhotonNetwork.inRoom);
+		Assert.Contains("No open match", World.TextOf("MessageText"));
+		Assert.True(Shown("CreateMatchPage"));
+
+		w.Do("click OkButton", "click JoinRandomButton1", "wait 0.5");
+		Assert.Equal("Alpha", PhotonNetwork.room.Name);
+		Assert.NotNull(World.Get<MatchNetworkManager>());
+	}
+
+	[Fact]
+	public void J11_MatchList_ShowsEachRoomHidesUnusedEntries_JoinEntersListedRoom()
+	{
+		World w = Lobby();
+		Host(w, "Alpha", 1, 1, true);
+		Host(w, "Beta", 0, 0, false);
+		w.Do("click OpenMatchListButton");
+
+		Assert.Equal(new[] { "Alpha", "1 / 6", "TeamDeathmatch", "m" },
+			new[] { "Room0Name", "Room0Players", "Room0Mode", "Room0Map" }.Select(World.TextOf));
+		Assert.Equal(new[] { "Beta", "1 / 4", "Free for all", "m" },
+			new[] { "Room1Name", "Room1Players", "Room1Mode", "Room1Map" }.Select(World.TextOf));
+		Assert.True(Shown("Room0JoinButton") && !Shown("Room0Full"));
+		Assert.True(Shown("Room1Full") && !Shown("Room1JoinButton"));
+		Assert.False(World.Get<MatchRoomInfo>().allRoomList[2].gameObject.activeSelf);
+
+		w.Do("click Room0JoinButton", "wait 0.5");
+		Assert.Equal("Alpha", PhotonNetwork.room.Name);
+		Assert.Equal(2, PhotonNetwork.room.PlayerCount);
+	}
+
+	[Fact]
+	public void J12_CreateMatch_LoadsGameThroughLoading_SpawnsEquippedPlayer_SpawnRevives()
+	{
+		World w = Lobby();
+		List<int> loaded = new List<int>();
+		SceneManager.sceneLoaded += (s, m) => loaded.Add(s.buildIndex);
+		w.Do("click OpenCreateMatchButton", "click CreateButton", "wait 0.5");
+		Assert.Equal(new[] { 1, 3 }, loaded);
+
+		PlayerController pc = World.Get<PlayerController>();
+		CharacterManager cm = CharacterManager.GetInstance();
+		Character chosen = cm.allCharacters[cm.selectedIndex];
+		CharacterObject model = cm.characterObject[chosen.modelIndex];
+		Assert.Equal(model.playerGO.name + "(Clone)", pc.myTransform.name);
+		Assert.Equal(pc.transformHolder, pc.myTransform.parent);
+		Assert.Equal(model.materials[chosen.matIndex].bodyMat.name, pc.myTransform.GetComponent<CharacterInfo>().bodyRenderer.sharedMaterial.name);
+		Assert.Equal(4, pc.allAbilites.Count);
+		Assert.Equal(PlayerController.AbilityType.Locomotive, pc.currentAbilityType);
+		Assert.Equal(new[] { "rifle", "pistol" }, pc.GetComponent<PlayerInventory>().pInventory.Skip(1).Select(i => i.ID));
+		Assert.NotNull(Commands.Find("Weapon_rifle(Clone)"));
+		Assert.NotNull(Commands.Find("Weapon_pistol(Clone)"));
+		Assert.Equal(pc.myTransform, World.Get<bl_IndicatorManager>().LocalPlayer);
+		Assert.Equal(100f, World.Get<bl_HudDamageManager>().Health);
+		Assert.True(Vector3.Distance(Commands.Find("CameraRig").transform.position, Commands.Find("CameraTarget").transform.position) < 0.1f);
+		Assert.True(Shown("SpawnMenu"));
+
+		w.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0", "wait 0.2");
+		Assert.True(pc.myTransform.position.z > 0.5f);
+		w.Do("click SpawnButton", "wait 0.2");
+		Assert.True(Shown("GamePlayMenu") && !Shown("SpawnMenu"));
+		Assert.True(Vector3.Distance(Vector3.zero, pc.myTransform.position) < 0.05f);
+	}
+
+	[Fact]
+	public void J12_PlayerHp_Is100ForEachPlayerBeforeAnythingReadsIt_KeepsAnOwnersOwnValue()
+	{
+		World w = Lobby();
+		w.Do("click OpenCreateMatchButton", "click CreateButton", "wait 0.5");
+		Assert.Equal((byte)100, PhotonNetwork.player.CustomProperties["PlayerHP"]);
+
+		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob"), carol = PhotonNetwork.AddRemotePlayer("Carol");
+		carol.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayerHP", (byte)40 } });
+		PhotonNetwork.InstantiateFor(bob, "Player", Vector3.zero, Quaternion.identity);
+		PhotonNetwork.InstantiateFor(carol, "Player", Vector3.zero, Quaternion.identity);
+		Assert.False(bob.CustomProperties.ContainsKey("PlayerHP"));
+		w.Wait(0.05f);
+		Assert.Equal((byte)100, bob.CustomProperties["PlayerHP"]);
+		Assert.Equal((byte)40, carol.CustomProperties["PlayerHP"]);
+	}
+}
