@@ -26,7 +26,6 @@ public class PhotonStream
 	readonly Queue<object> data;
 
 	public bool isWriting { get; private set; }
-	public bool isReading { get { return !isWriting; } }
 
 	public PhotonStream(bool write)
 	{

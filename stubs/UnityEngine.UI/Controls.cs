@@ -40,7 +40,6 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			public string text;
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 

@@ -1,10 +1,7 @@
-// Stand-in for Unity UI: Graphic with its colour, Text and Image.
+// Stand-in for Unity UI: Graphic, Text and Image.
 namespace UnityEngine.UI
 {
-	public abstract class Graphic : MonoBehaviour
-	{
-		public Color color = Color.white;
-	}
+	public abstract class Graphic : MonoBehaviour { }
 
 	public class Text : Graphic
 	{

@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine's Animator (parameters, per-layer states, fades, MatchTarget; no clips) and the AI navigation agent.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -31,7 +30,6 @@ namespace UnityEngine
 	{
 		public int shortNameHash { get; internal set; }
 		public float normalizedTime { get; internal set; }
-		public float length { get { return 1f; } }
 		public bool IsName(string name) { return Animator.StringToHash(name) == shortNameHash; }
 	}
 
@@ -55,8 +53,6 @@ namespace UnityEngine
 		Match match;
 		public bool applyRootMotion;
 		public Vector3 deltaPosition { get { return Vector3.zero; } }
-		public Quaternion deltaRotation { get { return Quaternion.identity; } }
-		public bool isMatchingTarget { get { return match != null; } }
 
 		public static int StringToHash(string name)
 		{
@@ -76,7 +72,6 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { parameters[id] = value; }
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
 
 		// Moves the parameter towards the value as a critically damped spring over dampTime would.
@@ -89,17 +84,11 @@ namespace UnityEngine
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
 		public float GetFloat(int id) { return parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
 		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { parameters[id] = value; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
 		public bool GetBool(int id) { return parameters.TryGetValue(id, out object v) && v is bool b && b; }
 		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { parameters[id] = value; }
-		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
-		public int GetInteger(int id) { return parameters.TryGetValue(id, out object v) && v is int i ? i : 0; }
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { parameters[id] = true; }
 		public void ResetTrigger(string name) { parameters[StringToHash(name)] = false; }
-		public void ResetTrigger(int id) { parameters[id] = false; }
 
 		public void CrossFade(string stateName, float transitionDuration) { CrossFade(StringToHash(stateName), transitionDuration, -1, float.NegativeInfinity); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { CrossFade(StringToHash(stateName), transitionDuration, layer, float.NegativeInfinity); }
@@ -150,7 +139,6 @@ namespace UnityEngine
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { ik[goal] = Get(goal) with { rot = goalRotation }; }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ik[goal] = Get(goal) with { posWeight = value }; }
 		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { ik[goal] = Get(goal) with { rotWeight = value }; }
-		public Vector3 GetIKPosition(AvatarIKGoal goal) { return Get(goal).pos; }
 		(Vector3 pos, Quaternion rot, float posWeight, float rotWeight) Get(AvatarIKGoal goal) { return ik.TryGetValue(goal, out var v) ? v : (Vector3.zero, Quaternion.identity, 0f, 0f); }
 
 		public void ApplyBuiltinRootMotion() { }
@@ -218,8 +206,6 @@ namespace UnityEngine.AI
 			get { return hasPath ? target : transform.position; }
 			set { target = value; hasPath = true; }
 		}
-
-		public bool SetDestination(Vector3 target) { destination = target; return true; }
 
 		public float remainingDistance
 		{

@@ -51,7 +51,6 @@ namespace UnityEngine
 		public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out float v) ? v : 0f; }
 		public static bool GetButton(string buttonName) { return held.Contains(buttonName); }
 		public static bool GetButtonDown(string buttonName) { return down.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return up.Contains(buttonName); }
 		public static bool GetKey(KeyCode key) { return held.Contains(key.ToString()); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key.ToString()); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key.ToString()); }
@@ -63,7 +62,6 @@ namespace UnityEngine
 		public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Console.WriteLine("Error: " + message); }
 		public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 	}
@@ -113,14 +111,8 @@ namespace UnityEngine
 		internal static void Reset() { values = null; }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) File.WriteAllText(file, JsonSerializer.Serialize(values)); }
-		public static void Save() { }
 		public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static int GetInt(string key, int defaultValue = 0) { return Values.TryGetValue(key, out string v) ? int.Parse(v) : defaultValue; }
-		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out string v) ? float.Parse(v, System.Globalization.CultureInfo.InvariantCulture) : defaultValue; }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
 	}
 
 	// JSON over public and [SerializeField] fields, as Unity's serializer; properties are left out.
@@ -157,7 +149,6 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static Object Load(string path) { return Engine.GetResource(path); }
-		public static T Load<T>(string path) where T : Object { return Engine.GetResource(path) as T; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -183,16 +174,11 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public bool mute;
-		public float volume = 1f;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
-		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c) { }
 	}
 
 	public class Sprite : Object { }
-
-	public class Mesh : Object { }
 
 	public class Material : Object
 	{
@@ -204,7 +190,6 @@ namespace UnityEngine
 	{
 		Material[] shared = new Material[0];
 		bool instanced;
-		public bool enabled = true;
 
 		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instanced = false; } }
 		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { sharedMaterials = new[] { value }; } }
@@ -236,22 +221,17 @@ namespace UnityEngine
 		}
 	}
 
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh;
-	}
+	public class SkinnedMeshRenderer : Renderer { }
 
 	public class MeshRenderer : Renderer { }
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 
 	public class TrailRenderer : Renderer
 	{
-		public float time = 5f;
 		public void Clear() { }
 	}
 

@@ -35,15 +35,11 @@ namespace UnityEngine
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
-
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null); }
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
 
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
-			T clone = (T)Cloner.Clone(original, null, false);
+			T clone = (T)Cloner.Clone(original, false);
 			Transform t = clone is GameObject g ? g.transform : ((Component)(Object)clone).transform;
 			t.position = position;
 			t.rotation = rotation;
@@ -54,12 +50,6 @@ namespace UnityEngine
 		public static void Destroy(Object obj)
 		{
 			if (obj && !Engine.pendingDestroy.Contains(obj)) Engine.pendingDestroy.Add(obj);
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
-			if (t <= 0f) { Destroy(obj); return; }
-			Engine.Later(() => Destroy(obj, t - Engine.FrameTime));
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -98,8 +88,6 @@ namespace UnityEngine
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -115,7 +103,6 @@ namespace UnityEngine
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (tr.parent == null || tr.parent.gameObject.activeInHierarchy); } }
 		internal bool IsAsset { get { return tr.root.gameObject.asset; } }
-		public bool CompareTag(string t) { return tag == t; }
 
 		void Attach(Component c)
 		{
@@ -136,9 +123,7 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return comps.Where(c => c).OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return comps.FirstOrDefault(c => c && type.IsInstanceOfType(c)); }
 		public T[] GetComponents<T>() { return comps.Where(c => c).OfType<T>().ToArray(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -153,18 +138,6 @@ namespace UnityEngine
 			found.AddRange(t.gameObject.GetComponents<T>());
 			foreach (Transform child in t.children.ToArray()) Collect(child, found, includeInactive);
 		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = tr; t != null; t = t.parent)
-			{
-				T c = t.gameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
-		public static GameObject Find(string name) { return Engine.objects.FirstOrDefault(g => g && g.name == name && g.activeInHierarchy && !g.IsAsset); }
 
 		public void SetActive(bool value)
 		{
@@ -213,11 +186,8 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string t) { return go.tag == t; }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 
 		internal bool awoken;
 		internal bool enabledCalled;
@@ -290,15 +260,9 @@ namespace UnityEngine
 		internal class Timer { public string method; public float due; }
 		internal readonly List<Timer> timers = new List<Timer>();
 
-		public static void print(object message) { Debug.Log(message); }
-
 		public void Invoke(string methodName, float time) { timers.Add(new Timer { method = methodName, due = Time.time + time }); }
 
-		public void CancelInvoke() { timers.Clear(); }
-
 		public void CancelInvoke(string methodName) { timers.RemoveAll(t => t.method == methodName); }
-
-		public bool IsInvoking(string methodName) { return timers.Any(t => t.method == methodName); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -326,8 +290,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { Stop(c => c.methodName == methodName); }
-		public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { Stop(c => c.routine == routine); }
 		public void StopAllCoroutines() { Stop(c => true); }
 
 		void Stop(Func<Coroutine, bool> which)
@@ -346,8 +308,6 @@ namespace UnityEngine
 
 	public class WaitForEndOfFrame : YieldInstruction { }
 
-	public class WaitForFixedUpdate : YieldInstruction { }
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -361,13 +321,6 @@ namespace UnityEngine
 		readonly Func<bool> predicate;
 		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
 		public override bool keepWaiting { get { return !predicate(); } }
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
 	}
 
 	public sealed class Coroutine : YieldInstruction

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public class PhysicMaterial : Object
 	{
-		public PhysicMaterial() { }
 		public PhysicMaterial(string name) { this.name = name; }
 	}
 
@@ -16,16 +15,11 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 extents;
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-		public Vector3 size { get { return extents * 2f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 		public bool Intersects(Bounds b)
 		{
 			return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-		}
-		public bool Contains(Vector3 p)
-		{
-			return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
 		}
 	}
 
@@ -36,7 +30,6 @@ namespace UnityEngine
 		public float distance;
 		public Collider collider { get; internal set; }
 		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.GetComponent<Rigidbody>(); } }
 	}
 
 	public abstract class Collider : Component

@@ -10,7 +10,7 @@ namespace UnityEngine
 {
 	public enum Space { World, Self }
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
 		Transform parentT;
@@ -22,7 +22,6 @@ namespace UnityEngine
 		public Transform root { get { return parentT == null ? this : parentT.root; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
-		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 position
 		{
@@ -66,23 +65,6 @@ namespace UnityEngine
 			rotation = rot;
 		}
 
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				t = t.children.FirstOrDefault(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentT) if (t == p) return true;
-			return false;
-		}
-
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
 		public Vector3 InverseTransformPoint(Vector3 p)
@@ -94,10 +76,6 @@ namespace UnityEngine
 
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-
-		public void Translate(Vector3 d) { position += rotation * d; }
-
-		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
 
 		public void Rotate(Vector3 euler, Space relativeTo)
 		{
@@ -114,14 +92,6 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			Vector3 d = worldPosition - position;
-			if (d != Vector3.zero) rotation = Quaternion.LookRotation(d);
-		}
-
-		public void LookAt(Transform target) { LookAt(target.position); }
 	}
 
 	public sealed class RectTransform : Transform
@@ -132,7 +102,7 @@ namespace UnityEngine
 
 	static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool wake = true)
+		internal static Object Clone(Object original, bool wake = true)
 		{
 			GameObject source = original is GameObject g ? g : ((Component)original).gameObject;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
@@ -144,7 +114,6 @@ namespace UnityEngine
 				copy.name = source.name + "(Clone)";
 				copy.transform.localPosition = source.transform.position;
 				copy.transform.localRotation = source.transform.rotation;
-				if (parent != null) copy.transform.SetParent(parent, false);
 				foreach (KeyValuePair<object, object> pair in map.ToList())
 					if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
 			}
