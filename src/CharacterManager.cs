@@ -194,6 +194,7 @@ public class CharacterManager : Manager<CharacterManager> {
             case ShowResult.Finished:
                 Debug.Log("The ad was successfully shown.");
                 allCharacters[beta_Index].data.unlocked = true;
+                UserManager.GetInstance().SaveData(SaveType.CHARDATA);
                 break;
             case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");

@@ -90,6 +90,8 @@ public class DamageReceiver : Photon.PunBehaviour
 	{
 		int amount = (byte)photonView.owner.CustomProperties["PlayerHP"];
 		bl_DamageDelegate.OnDamageEvent(amount);
+		if(OnDamaged != null)
+			OnDamaged(amount);
 		bl_IndicatorUtils.SetIndicator(myTransform.gameObject, hitDirection);
 	}
 

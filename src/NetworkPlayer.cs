@@ -276,8 +276,8 @@ public class NetworkPlayer : Photon.PunBehaviour
 			// normalizes to zero, so both values are 0 when standing still.
 			float forward = Vector3.Dot(playerTransform.forward, m_PositionControl.moveDirection.normalized);
 			float right = Vector3.Dot(playerTransform.right, m_PositionControl.moveDirection.normalized);
-			motionController.SetAttribute(MotionController.MecanimAttribute.Vertical, right, .1f);
-			motionController.SetAttribute(MotionController.MecanimAttribute.Horizontal, -forward, .1f);
+			motionController.SetAttribute(MotionController.MecanimAttribute.Vertical, forward, .1f);
+			motionController.SetAttribute(MotionController.MecanimAttribute.Horizontal, right, .1f);
 		}
     }
 

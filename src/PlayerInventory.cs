@@ -206,7 +206,7 @@ public class PlayerInventory : MonoBehaviour {
 		}
 	}
 
-	void GenerateProxyObject(bool _isMine = true)
+	void GenerateProxyObject(bool _isMine = true, int pWep = -1, int sWep = -1)
 	{
 		//Destroy the proxy first
 		foreach (KeyValuePair<string, WeaponObject> kvp in itemProxy)
@@ -215,8 +215,8 @@ public class PlayerInventory : MonoBehaviour {
 		}
 		itemProxy.Clear();
 		int[] selectedIndex = new int[2];
-		selectedIndex[0] = Manager<WeaponManager>.GetInstance().selectedIndex.primarySelection;
-		selectedIndex[1] = Manager<WeaponManager>.GetInstance().selectedIndex.secondarySelection;
+		selectedIndex[0] = pWep < 0 ? Manager<WeaponManager>.GetInstance().selectedIndex.primarySelection : pWep;
+		selectedIndex[1] = sWep < 0 ? Manager<WeaponManager>.GetInstance().selectedIndex.secondarySelection : sWep;
 
 		for(int x = 0; x < 2 ; x++)
 		{
@@ -297,7 +297,7 @@ public class PlayerInventory : MonoBehaviour {
 		AddItem(1, Manager<WeaponManager>.GetInstance().GetWeaponID(pWep, true));
 		AddItem(2, Manager<WeaponManager>.GetInstance().GetWeaponID(sWep, false));
 
-		GenerateProxyObject(false);
+		GenerateProxyObject(false, pWep, sWep);
 		SelectItem(currWep);
 	}
 
@@ -347,7 +347,7 @@ public class PlayerInventory : MonoBehaviour {
 	public WeaponType weaponType()
 	{
 		return currIndex < 1 ? 
-				WeaponType.Melee : 
+				WeaponType.Unarmed : 
 				currentProxyItem.weaponType;
 	}
 

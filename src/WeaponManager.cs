@@ -175,6 +175,7 @@ public class WeaponManager : Manager<WeaponManager> {
             case ShowResult.Finished:
                 Debug.Log("The ad was successfully shown.");
                 wepToChange.unlocked = true;
+                UserManager.GetInstance().SaveData(SaveType.WEPDATA);
                 break;
             case ShowResult.Skipped:
                 Debug.Log("The ad was skipped before reaching the end.");

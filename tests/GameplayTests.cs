@@ -70,11 +70,14 @@ public class GameplayTests
 	}
 
 	[Fact]
-	public void J13_Mouse1_TogglesAimCrosshairAndCameraOffset()
+	public void J13_Mouse1_WithFistsDoesNotAim_WithAGunTogglesAimCrosshairAndCameraOffset()
 	{
 		World w = Match.Start();
 		LocomotiveAbility loco = World.Get<LocomotiveAbility>();
 		w.Do("key Mouse1 down", "key Mouse1 up", "wait 1");
+		Assert.False(loco.isAiming);
+		Assert.DoesNotContain("Crosshair: +", Commands.Screen());
+		w.Do("drag SlideSelector 100", "wait 0.5", "key Mouse1 down", "key Mouse1 up", "wait 1");
 		Assert.True(loco.isAiming);
 		Assert.Contains("Crosshair: +", Commands.Screen());
 		Near(loco.aimCameraOffset, CameraOffset);

@@ -15,7 +15,7 @@ public class MatchTests
 	static NetworkPlayer Proxy(PhotonPlayer owner, Vector3 at, byte charIndex = 0, byte skin = 0, byte primary = 0, byte secondary = 0,
 		byte current = 1, byte standCrouch = 1, bool aim = false, bool dead = false)
 	{
-		NetworkPlayer proxy = PhotonNetwork.InstantiateFor(owner, "Player", at, Quaternion.Euler(0f, 180f, 0f)).GetComponent<NetworkPlayer>();
+		NetworkPlayer proxy = PhotonNetwork.InstantiateFor(owner, "Player", at, Quaternion.identity).GetComponent<NetworkPlayer>();
 		Engine.Step();
 		proxy.InitializeState(primary, secondary, current, charIndex, skin, standCrouch, aim, dead);
 		Engine.Step();
@@ -119,8 +119,10 @@ public class MatchTests
 
 		// Bob's client judged two hits on this player; as master client this one counts them.
 		view.RPC("playerHit_Master", PhotonTargets.MasterClient, bob.ID, (byte)30);
+		float damaged = 0f;
+		pc.GetComponent<DamageReceiver>().OnDamaged += amount => damaged = amount;
 		view.RPC("playerHit_Onwer", view.owner, Vector3.forward);
-		Assert.Equal(70f, World.Get<bl_HudDamageManager>().Health);
+		Assert.Equal((70f, 70f), (World.Get<bl_HudDamageManager>().Health, damaged));
 		view.RPC("playerHit_Master", PhotonTargets.MasterClient, bob.ID, (byte)70);
 		Assert.Equal(PlayerController.AbilityType.Dead, pc.currentAbilityType);
 		Assert.True(InState(pc.myTransform.GetComponent<Animator>(), 1, "DeathForward", "DeathBackward"));
@@ -153,6 +155,8 @@ public class MatchTests
 		PlayerInventory inv = proxy.GetComponent<PlayerInventory>();
 		Assert.Equal(new[] { "shotgun", "revolver" }, inv.pInventory.Skip(1).Select(i => i.ID));
 		Assert.Equal(2, inv.currIndex);
+		Assert.Equal(new[] { "Weapon_shotgun(Clone)", "Weapon_revolver(Clone)" }, pc.myTransform.GetComponentsInChildren<WeaponObject>(true).Select(o => o.name).OrderBy(n => n.Length));
+		Assert.Equal(("Weapon_revolver(Clone)", 30), (inv.currentProxy.name, inv.currentProxy.GetComponent<Gun>().gunData.weaponDamage));
 		Animator a = AnimatorOf(proxy);
 		Assert.True(a.GetBool("Crouch") && a.GetBool("Aiming"));
 		Assert.True(InState(a, 0, "CrouchAim"));
@@ -227,12 +231,21 @@ public class MatchTests
 		Assert.True(Quaternion.Angle(body.localRotation, sentYaw) < 2f && sentYaw.eulerAngles.y > 10f);
 		Assert.True(AnimatorOf(proxy).GetFloat("forwardAmount") > 0.5f);
 
-		w.Do("key Mouse1 down", "wait 0.1", "key Mouse1 up", "axis Mouse Y 1", "wait 0.3", "axis Mouse Y 0");
+		w.Do("drag SlideSelector 100", "wait 0.6", "key Mouse1 down", "wait 0.1", "key Mouse1 up", "axis Mouse Y 1", "wait 0.3", "axis Mouse Y 0");
 		sync();
 		Assert.NotEqual(0f, loco.vSpineAngle);
 		Assert.Equal(loco.vSpineAngle, proxy.vSpineAngle);
 		w.Wait(1.5f);
 		Assert.True(Quaternion.Angle(Quaternion.Euler(proxyLoco.vSpineAngle, 0f, 0f), Quaternion.Euler(proxy.vSpineAngle, 0f, 0f)) < 2f);
+
+		// A proxy that aims while its owner walks forward gets a forward strafe blend, as the owner does.
+		proxy.GetComponent<PhotonView>().RPC("OnEvent", PhotonTargets.All, (byte)13, true);
+		w.Do("axis Vertical 1", "wait 0.3");
+		sync();
+		w.Wait(0.3f);
+		sync();
+		w.Do("axis Vertical 0", "wait 0.5");
+		Assert.True(AnimatorOf(proxy).GetFloat("Vertical") > 0.9f && Math.Abs(AnimatorOf(proxy).GetFloat("Horizontal")) < 0.1f);
 	}
 
 	[Fact]
@@ -259,11 +272,11 @@ public class MatchTests
 	{
 		World w = Match.Start(1);
 		Assert.True(Active("GamePlayMenu") && !Active("Crosshair"));
-		w.Do("key Mouse1 down", "wait 0.1", "key Mouse1 up", "wait 0.2");
+		w.Do("drag SlideSelector 100", "wait 0.6", "key Mouse1 down", "wait 0.1", "key Mouse1 up", "wait 0.2");
 		Assert.True(Active("Crosshair"));
 		w.Do("key Mouse1 down", "wait 0.1", "key Mouse1 up", "wait 0.2");
 		Assert.False(Active("Crosshair"));
-		w.Do("drag SlideSelector 100", "wait 0.6", "key Fire1 down", "wait 0.1");
+		w.Do("key Fire1 down", "wait 0.1");
 		Assert.True(Active("Crosshair"));
 		w.Do("key Fire1 up", "wait 0.2");
 		Assert.False(Active("Crosshair"));

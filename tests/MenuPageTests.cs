@@ -107,18 +107,24 @@ public class MenuPageTests
 	}
 
 	[Fact]
-	public void J8_Loadout_UnlockByAdThenSelect_IsSavedToBackend()
+	public void J8_Loadout_UnlockByAd_KeptAfterRestart_SelectIsSavedToBackend()
 	{
 		World w = AccountTests.Registered("fox");
 		w.Do("click LoadoutButton", "click NextButton", "click BuyButton");
 		Assert.Equal("Buy Weapon", World.TextOf("ConfirmText"));
 		w.Do("click YesButton", "wait 0.1");
 		Assert.Equal((false, true), (Shown("BuyButton"), Shown("SelectButton")));
+		w.Do("click CharacterTabButton", "click NextButton", "click BuyButton", "click YesButton", "wait 1");
+		w = w.Restart();
+		w.Do("wait 3", "click LoadoutButton", "click NextButton");
+		Assert.Equal((false, true), (Shown("BuyButton"), Shown("SelectButton")));
 		w.Do("click SelectButton", "wait 1");
 		Assert.True(Shown("SelectedText"));
 		WeaponSaveData saved = JsonUtility.FromJson<WeaponSaveData>(w.Account("fox").GetProperty("Data").GetProperty("UserWeaponData").GetString());
 		Assert.Equal("shotgun", saved.selectedWeapons.primarySelection);
 		Assert.True(saved.allWeaponData.Single(d => d.weaponID == "shotgun").unlocked);
+		w.Do("click CharacterTabButton", "click NextButton");
+		Assert.Equal((false, true), (Shown("BuyButton"), Shown("SelectButton")));
 	}
 
 	[Fact]
