@@ -166,7 +166,12 @@ public static partial class Scenes
 		Transform create = SubPage("CreateMatchPage", mt, "Create a match");
 		Transform list = SubPage("MatchListPage", mt, "Matches");
 		mul.allSubPages = new[] { region.gameObject, lobby.gameObject, create.gameObject, list.gameObject };
-		NewDropdown("RegionDropdown", region, "eu", "us", "asia", "jp", "none").onValueChanged.AddListener(mul.SelectRegion);
+		// eu, us, asia, jp, none
+		for (int i = 0; i < 5; i++)
+		{
+			int code = i;
+			Make.Button("RegionButton" + i, region, () => mul.SelectRegion(code));
+		}
 		Make.Button("RegionBackButton", region, mul.ClosePage);
 		Make.Button("OpenCreateMatchButton", lobby, () => mul.OpenSubpage((int)MultiplayerPage.subPages.CreateMatch));
 		Make.Button("OpenMatchListButton", lobby, () => mul.OpenSubpage((int)MultiplayerPage.subPages.MatchList));

@@ -44,10 +44,6 @@ public class MatchNetworkManager : Manager<MatchNetworkManager>
 		}
 		else
 		{
-			//a player whose client has not set its health yet starts full
-			PhotonPlayer _owner = player.photonView.owner;
-			if(!_owner.CustomProperties.ContainsKey("PlayerHP"))
-				SetFullHealth(_owner);
 			player.InitializeRemote(_team);
 		}
 	}

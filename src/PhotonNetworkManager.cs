@@ -41,14 +41,6 @@ public class PhotonNetworkManager : Manager<PhotonNetworkManager>
 
 	public void Connect(CloudRegionCode region)
 	{
-		//already connected, go on to the menu
-		if(PhotonNetwork.connected)
-		{
-			SendMessageEvent(MessageEvent.ConnectSucess);
-			return;
-		}
-
-		PhotonNetwork.player.NickName = UserManager.GetInstance().UserName;
 		if(!PhotonNetwork.ConnectToRegion(region, gameVersion))
 		{
 			SendMessageEvent(MessageEvent.ConnectionFail);

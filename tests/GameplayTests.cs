@@ -161,7 +161,7 @@ public class GameplayTests
 		World w = new World();
 		// Match.Start's steps with the shotgun chosen in the loadout first.
 		w.Do("wait 2", "click GuestButton", "wait 2", "click LoadoutButton", "click NextButton", "click BuyButton", "wait 0.5",
-			"click SelectButton", "click LoadoutBackButton", "click MultiplayerButton", "choose RegionDropdown 1", "wait 0.2",
+			"click SelectButton", "click LoadoutBackButton", "click MultiplayerButton", "click RegionButton1", "wait 0.2",
 			"click OpenCreateMatchButton", "choose ModeDropdown 1", "click CreateButton", "wait 0.5", "click SpawnButton", "wait 0.5");
 		Gun gun = Aimed(w);
 		Assert.Equal(8, gun.gunData.pelletCount);

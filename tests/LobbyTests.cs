@@ -14,7 +14,7 @@ public class LobbyTests
 	static World Lobby()
 	{
 		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "choose RegionDropdown 1", "wait 0.2");
+		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "click RegionButton1", "wait 0.2");
 		return w;
 	}
 
@@ -25,24 +25,31 @@ public class LobbyTests
 			"choose MaxPlayerDropdown " + maxIndex, "click CreateButton", "wait 0.5");
 		PhotonNetwork.AddRemotePlayer("Bob");
 		PhotonNetwork.room.IsOpen = open;
-		PhotonNetwork.LeaveRoom();
+		PhotonNetwork.Disconnect();
 		LevelManager.GetInstance().LoadLevel(LevelManager.Levels.MainMenu);
-		w.Do("wait 0.5", "click MultiplayerButton", "choose RegionDropdown 1", "wait 0.2");
+		w.Do("wait 0.5", "click MultiplayerButton", "click RegionButton1", "wait 0.2");
 	}
 
 	[Fact]
-	public void J11_Lobby_RegionConnects_BackDisconnects_CreateMakesRoomOfChosenModeAndSize()
+	public void J11_Lobby_RegionConnects_BackDisconnects_SameRegionAgain_CreateMakesRoomOfChosenModeAndSize()
 	{
-		World w = Lobby();
-		Assert.True(PhotonNetwork.connected);
-		Assert.True(Shown("LobbyPage"));
-		w.Do("click LobbyBackButton", "wait 0.2");
-		Assert.False(PhotonNetwork.connected);
-		Assert.True(Shown("MainPage"));
+		World w = new World();
+		w.Do("wait 2", "click GuestButton", "wait 2");
+		for (int i = 0; i < 2; i++)
+		{
+			w.Do("click MultiplayerButton", "click RegionButton0", "wait 0.2");
+			Assert.True(PhotonNetwork.connected);
+			Assert.Equal(CloudRegionCode.eu, PhotonNetwork.CloudRegion);
+			Assert.True(Shown("LobbyPage"));
+			w.Do("click LobbyBackButton", "wait 0.2");
+			Assert.False(PhotonNetwork.connected);
+			Assert.True(Shown("MainPage"));
+		}
 
-		w.Do("click MultiplayerButton", "choose RegionDropdown 2", "wait 0.2", "click OpenCreateMatchButton",
+		w.Do("click MultiplayerButton", "click RegionButton2", "wait 0.2", "click OpenCreateMatchButton",
 			"type RoomNameField Alpha", "choose ModeDropdown 0", "choose MaxPlayerDropdown 2", "click CreateButton", "wait 0.5");
 		Room room = PhotonNetwork.room;
+		Assert.Equal(CloudRegionCode.asia, PhotonNetwork.CloudRegion);
 		Assert.Equal("Alpha", room.Name);
 		Assert.Equal(8, room.MaxPlayers);
 		Assert.Equal((byte)0, room.CustomProperties["GameMode"]);
@@ -53,7 +60,7 @@ public class LobbyTests
 	public void J11_FailedConnection_RegionNone_ReturnsToRegionPage()
 	{
 		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "choose RegionDropdown 4", "wait 0.2");
+		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "click RegionButton4", "wait 0.2");
 		Assert.False(PhotonNetwork.connected);
 		Assert.True(Shown("RegionPage"));
 		Assert.False(Shown("LobbyPage"));
@@ -96,7 +103,7 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void J12_CreateMatch_LoadsGameThroughLoading_SpawnsEquippedPlayer_SpawnRevives()
+	public void J12_CreateMatch_LoadsGameThroughLoading_SpawnsEquippedPlayerAtFullHealth_SpawnRevives()
 	{
 		World w = Lobby();
 		List<int> loaded = new List<int>();
@@ -118,6 +125,7 @@ public class LobbyTests
 		Assert.NotNull(Commands.Find("Weapon_pistol(Clone)"));
 		Assert.Equal(pc.myTransform, World.Get<bl_IndicatorManager>().LocalPlayer);
 		Assert.Equal(100f, World.Get<bl_HudDamageManager>().Health);
+		Assert.Equal((byte)100, PhotonNetwork.player.CustomProperties["PlayerHP"]);
 		Assert.True(Vector3.Distance(Commands.Find("CameraRig").transform.position, Commands.Find("CameraTarget").transform.position) < 0.1f);
 		Assert.True(Shown("SpawnMenu"));
 
@@ -126,22 +134,5 @@ public class LobbyTests
 		w.Do("click SpawnButton", "wait 0.2");
 		Assert.True(Shown("GamePlayMenu") && !Shown("SpawnMenu"));
 		Assert.True(Vector3.Distance(Vector3.zero, pc.myTransform.position) < 0.05f);
-	}
-
-	[Fact]
-	public void J12_PlayerHp_Is100ForEachPlayerBeforeAnythingReadsIt_KeepsAnOwnersOwnValue()
-	{
-		World w = Lobby();
-		w.Do("click OpenCreateMatchButton", "click CreateButton", "wait 0.5");
-		Assert.Equal((byte)100, PhotonNetwork.player.CustomProperties["PlayerHP"]);
-
-		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob"), carol = PhotonNetwork.AddRemotePlayer("Carol");
-		carol.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayerHP", (byte)40 } });
-		PhotonNetwork.InstantiateFor(bob, "Player", Vector3.zero, Quaternion.identity);
-		PhotonNetwork.InstantiateFor(carol, "Player", Vector3.zero, Quaternion.identity);
-		Assert.False(bob.CustomProperties.ContainsKey("PlayerHP"));
-		w.Wait(0.05f);
-		Assert.Equal((byte)100, bob.CustomProperties["PlayerHP"]);
-		Assert.Equal((byte)40, carol.CustomProperties["PlayerHP"]);
 	}
 }

@@ -6,7 +6,7 @@ public static class Match
 	public static World Start(int mode = 1)
 	{
 		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "choose RegionDropdown 1", "wait 0.2",
+		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "click RegionButton1", "wait 0.2",
 			"click OpenCreateMatchButton", "choose ModeDropdown " + mode, "click CreateButton", "wait 0.5", "click SpawnButton", "wait 0.5");
 		return w;
 	}

@@ -11,10 +11,11 @@ using Xunit;
 // Issue 7: damage and death (J17), remote players (J18), the game menu (J20).
 public class MatchTests
 {
-	// A remote player's proxy on this client, built from the state its owner's client sends (InitializeState).
+	// A remote player's proxy on this client, built from the state its owner's client sends (InitializeState), after that client set its full health.
 	static NetworkPlayer Proxy(PhotonPlayer owner, Vector3 at, byte charIndex = 0, byte skin = 0, byte primary = 0, byte secondary = 0,
 		byte current = 1, byte standCrouch = 1, bool aim = false, bool dead = false)
 	{
+		owner.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayerHP", (byte)100 } });
 		NetworkPlayer proxy = PhotonNetwork.InstantiateFor(owner, "Player", at, Quaternion.identity).GetComponent<NetworkPlayer>();
 		Engine.Step();
 		proxy.InitializeState(primary, secondary, current, charIndex, skin, standCrouch, aim, dead);

@@ -20,6 +20,8 @@ public static class PhotonNetwork
 
 	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, -1, "");
 	public static bool connected { get; private set; }
+	// The region of the last connection.
+	public static CloudRegionCode CloudRegion { get; private set; }
 	public static Room room { get; private set; }
 	public static bool inRoom { get { return room != null; } }
 	// The local player is the master client of the room it is in.
@@ -37,6 +39,7 @@ public static class PhotonNetwork
 				return;
 			}
 			connected = true;
+			CloudRegion = region;
 			Engine.Broadcast("OnConnectedToPhoton");
 			Engine.Broadcast("OnConnectedToMaster");
 			Engine.Broadcast("OnJoinedLobby");
