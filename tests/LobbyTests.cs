@@ -23,7 +23,7 @@ public class LobbyTests
 	{
 		w.Do("click OpenCreateMatchButton", "type RoomNameField " + room, "choose ModeDropdown " + mode,
 			"choose MaxPlayerDropdown " + maxIndex, "click CreateButton", "wait 0.5");
-		PhotonNetwork.AddRemotePlayer("Bob");
+		PhotonNetwork.AddRemotePlayer();
 		PhotonNetwork.room.IsOpen = open;
 		PhotonNetwork.Disconnect();
 		LevelManager.GetInstance().LoadLevel(LevelManager.Levels.MainMenu);

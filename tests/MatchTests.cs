@@ -49,7 +49,7 @@ public class MatchTests
 	public void J17_BulletsIntoEnemyHitbox_LowerHpShowHitmarker_KillIsRegisteredAndSaved()
 	{
 		World w = Match.Start(1);
-		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob");
+		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer();
 		Proxy(bob, BodyInSight);
 		int scores = 0;
 		MatchNetworkManager.Instance.UpdateRoomScore += () => scores++;
@@ -75,7 +75,7 @@ public class MatchTests
 	public void J17_TeamRule_NoDamageInOwnTeam_FreeForAllPutsEveryoneInFree()
 	{
 		World w = Match.Start(1);
-		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob"), carol = PhotonNetwork.AddRemotePlayer("Carol");
+		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer(), carol = PhotonNetwork.AddRemotePlayer();
 		Assert.Equal(new[] { Team.Red, Team.Blue, Team.Red }, new[] { PhotonNetwork.player, bob, carol }.Select(p => MatchNetworkManager.Instance.getPlayerTeam(p.ID)));
 		NetworkPlayer mate = Proxy(carol, BodyInSight);
 		Assert.All(mate.GetComponentsInChildren<Hitbox>(), h => Assert.Equal(Team.Red, h.pTeam));
@@ -85,8 +85,8 @@ public class MatchTests
 		Assert.False(Active("Hitmarker"));
 
 		w = Match.Start(0);
-		PhotonNetwork.AddRemotePlayer("Bob");
-		carol = PhotonNetwork.AddRemotePlayer("Carol");
+		PhotonNetwork.AddRemotePlayer();
+		carol = PhotonNetwork.AddRemotePlayer();
 		Assert.All(Proxy(carol, BodyInSight).GetComponentsInChildren<Hitbox>(), h => Assert.Equal(Team.Free, h.pTeam));
 		Assert.Equal(Team.Free, MatchNetworkManager.Instance.OwnerPlayersTeam);
 		Aim(w);
@@ -98,7 +98,7 @@ public class MatchTests
 	public void J17_HeadShot_TakesAllHealth()
 	{
 		World w = Match.Start(1);
-		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob");
+		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer();
 		Proxy(bob, HeadInSight);
 		Aim(w);
 		Assert.Contains("CurrAmmo: 29", Fire(w, 0.05f));
@@ -109,7 +109,7 @@ public class MatchTests
 	public void J17_LocalDeath_SpawnMenuAfter5s_SpawnRevivesWithFullHealthAndResetWeapons()
 	{
 		World w = Match.Start(1);
-		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob");
+		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer();
 		PlayerController pc = World.Get<PlayerController>();
 		PhotonView view = pc.GetComponent<PhotonView>();
 		Aim(w);
@@ -148,7 +148,7 @@ public class MatchTests
 	public void J18_ProxyBuiltFromOwnersState_ModelSkinWeaponsStanceAim()
 	{
 		Match.Start(1);
-		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer("Bob");
+		PhotonPlayer bob = PhotonNetwork.AddRemotePlayer();
 		NetworkPlayer proxy = Proxy(bob, new Vector3(3f, 0f, 5f), charIndex: 1, skin: 1, primary: 1, secondary: 1, current: 2, standCrouch: 0, aim: true);
 		PlayerController pc = proxy.GetComponent<PlayerController>();
 		Assert.Equal("Character_Scout(Clone)", pc.myTransform.name);
@@ -162,7 +162,7 @@ public class MatchTests
 		Assert.True(a.GetBool("Crouch") && a.GetBool("Aiming"));
 		Assert.True(InState(a, 0, "CrouchAim"));
 
-		NetworkPlayer dead = Proxy(PhotonNetwork.AddRemotePlayer("Carol"), new Vector3(-3f, 0f, 5f), dead: true);
+		NetworkPlayer dead = Proxy(PhotonNetwork.AddRemotePlayer(), new Vector3(-3f, 0f, 5f), dead: true);
 		Assert.True(dead.isDead);
 	}
 
@@ -170,7 +170,7 @@ public class MatchTests
 	public void J18_EachEventCodeTheOwnerSends_LandsOnItsCase()
 	{
 		Match.Start(1);
-		NetworkPlayer proxy = Proxy(PhotonNetwork.AddRemotePlayer("Bob"), new Vector3(3f, 0f, 5f));
+		NetworkPlayer proxy = Proxy(PhotonNetwork.AddRemotePlayer(), new Vector3(3f, 0f, 5f));
 		PhotonView view = proxy.GetComponent<PhotonView>();
 		Animator a = AnimatorOf(proxy);
 		Action<byte, object> send = (code, content) => view.RPC("OnEvent", PhotonTargets.All, code, content);
@@ -209,7 +209,7 @@ public class MatchTests
 	public void J18_SerializeView_WrittenByOwnerReadByProxy_MovesTowardsPositionYawAndSetsSpeedAndSpine()
 	{
 		World w = Match.Start(1);
-		NetworkPlayer proxy = Proxy(PhotonNetwork.AddRemotePlayer("Bob"), new Vector3(3f, 0f, 5f));
+		NetworkPlayer proxy = Proxy(PhotonNetwork.AddRemotePlayer(), new Vector3(3f, 0f, 5f));
 		PlayerController pc = World.Get<PlayerController>();
 		LocomotiveAbility loco = (LocomotiveAbility)pc.GetAbility(), proxyLoco = (LocomotiveAbility)proxy.GetComponent<PlayerController>().GetAbility();
 		Transform me = pc.myTransform, body = proxy.GetComponent<PlayerController>().myTransform;
@@ -253,8 +253,8 @@ public class MatchTests
 	public void J18_DisablePlayerThenRevive_RestoresTeamIndicatorAndHitboxes()
 	{
 		Match.Start(1);
-		PhotonNetwork.AddRemotePlayer("Bob");
-		NetworkPlayer mate = Proxy(PhotonNetwork.AddRemotePlayer("Carol"), new Vector3(3f, 0f, 5f));
+		PhotonNetwork.AddRemotePlayer();
+		NetworkPlayer mate = Proxy(PhotonNetwork.AddRemotePlayer(), new Vector3(3f, 0f, 5f));
 		PlayerController pc = mate.GetComponent<PlayerController>();
 		Assert.True(pc._teamIndicator.gameObject.activeInHierarchy);
 

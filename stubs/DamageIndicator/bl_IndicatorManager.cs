@@ -1,10 +1,9 @@
-// Stand-in for the damage-indicator HUD asset: the local player and the direction of the last hit.
+// Stand-in for the damage-indicator HUD asset: the local player and the hit direction indicator.
 using UnityEngine;
 
 public class bl_IndicatorManager : Manager<bl_IndicatorManager>
 {
 	public Transform LocalPlayer;
-	public Vector3 LastDirection;
 
 	public void SetLocalPlayer(Transform player)
 	{
@@ -14,10 +13,8 @@ public class bl_IndicatorManager : Manager<bl_IndicatorManager>
 
 public static class bl_IndicatorUtils
 {
+	// Nothing on this HUD draws the indicator.
 	public static void SetIndicator(GameObject target, Vector3 direction)
 	{
-		bl_IndicatorManager manager = bl_IndicatorManager.Instance;
-		if (!manager) return;
-		manager.LastDirection = direction;
 	}
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 
-public enum CloudRegionCode { eu, us, usw, cae, sa, asia, jp, kr, @in, au, ru, rue, none }
+public enum CloudRegionCode { eu, us, asia, jp, none }
 
 public enum DisconnectCause { InvalidRegion }
 
@@ -18,7 +18,7 @@ public static class PhotonNetwork
 	static readonly List<Room> rooms = new List<Room>();
 	static int lastViewID;
 
-	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, -1, "");
+	public static PhotonPlayer player { get; private set; } = new PhotonPlayer(true, -1);
 	public static bool connected { get; private set; }
 	// The region of the last connection.
 	public static CloudRegionCode CloudRegion { get; private set; }
@@ -40,9 +40,7 @@ public static class PhotonNetwork
 			}
 			connected = true;
 			CloudRegion = region;
-			Engine.Broadcast("OnConnectedToPhoton");
 			Engine.Broadcast("OnConnectedToMaster");
-			Engine.Broadcast("OnJoinedLobby");
 		});
 		return true;
 	}
@@ -52,7 +50,6 @@ public static class PhotonNetwork
 		if (!connected) return;
 		if (room != null) Leave();
 		connected = false;
-		Engine.Later(() => Engine.Broadcast("OnDisconnectedFromPhoton"));
 	}
 
 	public static RoomInfo[] GetRoomList()
@@ -73,7 +70,7 @@ public static class PhotonNetwork
 			}
 			Room created = new Room(roomName, roomOptions ?? new RoomOptions());
 			rooms.Add(created);
-			Enter(created, true);
+			Enter(created);
 		});
 		return true;
 	}
@@ -88,7 +85,7 @@ public static class PhotonNetwork
 			if (found == null) Fail("OnPhotonJoinRoomFailed", 32758, "Game does not exist");
 			else if (!found.IsOpen) Fail("OnPhotonJoinRoomFailed", 32764, "Game closed");
 			else if (found.IsFull) Fail("OnPhotonJoinRoomFailed", 32765, "Game full");
-			else Enter(found, false);
+			else Enter(found);
 		});
 		return true;
 	}
@@ -105,19 +102,7 @@ public static class PhotonNetwork
 				&& (expectedCustomRoomProperties == null || expectedCustomRoomProperties.Keys.Cast<object>()
 					.All(k => Equals(r.LobbyProperties()[k], expectedCustomRoomProperties[k]))));
 			if (found == null) Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
-			else Enter(found, false);
-		});
-		return true;
-	}
-
-	public static bool LeaveRoom()
-	{
-		if (!inRoom) return false;
-		Engine.Later(() =>
-		{
-			if (!inRoom) return;
-			Leave();
-			Engine.Broadcast("OnLeftRoom");
+			else Enter(found);
 		});
 		return true;
 	}
@@ -146,13 +131,12 @@ public static class PhotonNetwork
 		return go;
 	}
 
-	// Test helper: another client joins the current room, announced as the server would.
-	public static PhotonPlayer AddRemotePlayer(string nickName)
+	// Test helper: another client joins the current room.
+	public static PhotonPlayer AddRemotePlayer()
 	{
 		if (room == null) throw new System.InvalidOperationException("AddRemotePlayer needs a room.");
-		PhotonPlayer other = new PhotonPlayer(false, room.nextActor++, nickName);
+		PhotonPlayer other = new PhotonPlayer(false, room.nextActor++);
 		room.players.Add(other);
-		Engine.Later(() => Engine.Broadcast("OnPhotonPlayerConnected", other));
 		return other;
 	}
 
@@ -163,15 +147,14 @@ public static class PhotonNetwork
 		room = null;
 		connected = false;
 		lastViewID = 0;
-		player = new PhotonPlayer(true, -1, "");
+		player = new PhotonPlayer(true, -1);
 	}
 
-	static void Enter(Room r, bool created)
+	static void Enter(Room r)
 	{
 		player.ID = r.nextActor++;
 		r.players.Add(player);
 		room = r;
-		if (created) Engine.Broadcast("OnCreatedRoom");
 		Engine.Broadcast("OnJoinedRoom");
 	}
 

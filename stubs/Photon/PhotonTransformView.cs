@@ -4,26 +4,22 @@ using UnityEngine;
 [System.Serializable]
 public class PhotonTransformViewPositionModel
 {
-	public enum InterpolateOptions { Disabled, FixedSpeed, Lerp }
-
 	public bool SynchronizeEnabled = true;
-	public InterpolateOptions InterpolateOption = InterpolateOptions.Lerp;
-	public float InterpolateMoveTowardsSpeed = 5f;
-	public float InterpolateLerpSpeed = 10f;
 }
 
 public class PhotonTransformViewPositionControl
 {
-	readonly PhotonTransformViewPositionModel model;
+	// The share of the way to the received position covered in one second.
+	const float LerpSpeed = 10f;
 	Vector3 networkPosition;
 	bool received;
 
 	// How far the received position moved since the one received before it.
 	public Vector3 moveDirection { get; private set; }
 
+	// NetworkPlayer itself reads the model (SynchronizeEnabled).
 	public PhotonTransformViewPositionControl(PhotonTransformViewPositionModel model)
 	{
-		this.model = model;
 	}
 
 	public void OnPhotonSerializeView(Vector3 currentPosition, PhotonStream stream, PhotonMessageInfo info)
@@ -43,15 +39,7 @@ public class PhotonTransformViewPositionControl
 	public Vector3 UpdatePosition(Vector3 currentPosition)
 	{
 		if (!received) return currentPosition;
-		switch (model.InterpolateOption)
-		{
-			case PhotonTransformViewPositionModel.InterpolateOptions.FixedSpeed:
-				return Vector3.MoveTowards(currentPosition, networkPosition, model.InterpolateMoveTowardsSpeed * Time.deltaTime);
-			case PhotonTransformViewPositionModel.InterpolateOptions.Lerp:
-				return Vector3.Lerp(currentPosition, networkPosition, model.InterpolateLerpSpeed * Time.deltaTime);
-			default:
-				return networkPosition;
-		}
+		return Vector3.Lerp(currentPosition, networkPosition, LerpSpeed * Time.deltaTime);
 	}
 }
 

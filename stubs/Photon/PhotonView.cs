@@ -9,7 +9,7 @@ public class PunRPC : Attribute
 {
 }
 
-public enum PhotonTargets { All, Others, MasterClient, AllBuffered, OthersBuffered, AllViaServer }
+public enum PhotonTargets { All, Others, MasterClient }
 
 public struct PhotonMessageInfo
 {
@@ -66,8 +66,7 @@ public class PhotonView : MonoBehaviour
 	// No other client exists, so only the targets that include this client are delivered.
 	public void RPC(string methodName, PhotonTargets target, params object[] parameters)
 	{
-		if (target == PhotonTargets.All || target == PhotonTargets.AllBuffered || target == PhotonTargets.AllViaServer
-			|| (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient))
+		if (target == PhotonTargets.All || (target == PhotonTargets.MasterClient && PhotonNetwork.isMasterClient))
 			Deliver(methodName, parameters);
 	}
 

@@ -9,18 +9,11 @@ namespace Photon
 	// Raised by name through Engine.Broadcast on the frame after the operation.
 	public class PunBehaviour : MonoBehaviour
 	{
-		public virtual void OnConnectedToPhoton() { }
 		public virtual void OnConnectedToMaster() { }
-		public virtual void OnJoinedLobby() { }
 		public virtual void OnFailedToConnectToPhoton(DisconnectCause cause) { }
-		public virtual void OnDisconnectedFromPhoton() { }
-		public virtual void OnCreatedRoom() { }
 		public virtual void OnJoinedRoom() { }
-		public virtual void OnLeftRoom() { }
 		public virtual void OnPhotonCreateRoomFailed(object[] codeAndMsg) { }
 		public virtual void OnPhotonJoinRoomFailed(object[] codeAndMsg) { }
 		public virtual void OnPhotonRandomJoinFailed(object[] codeAndMsg) { }
-		public virtual void OnPhotonPlayerConnected(PhotonPlayer newPlayer) { }
-		public virtual void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps) { }
 	}
 }

@@ -80,28 +80,21 @@ public class Room : RoomInfo
 public class PhotonPlayer
 {
 	public int ID { get; internal set; }
-	public string NickName { get; set; }
 	public bool IsLocal { get; private set; }
 	public Hashtable CustomProperties { get; private set; }
 
-	internal PhotonPlayer(bool isLocal, int id, string nickName)
+	internal PhotonPlayer(bool isLocal, int id)
 	{
 		IsLocal = isLocal;
 		ID = id;
-		NickName = nickName;
 		CustomProperties = new Hashtable();
 	}
 
-	// Merges the given properties (a null value removes the key) and tells the scene next frame.
+	// Merges the given properties.
 	public void SetCustomProperties(Hashtable propertiesToSet)
 	{
 		foreach (System.Collections.DictionaryEntry e in propertiesToSet)
-		{
-			if (e.Value == null) CustomProperties.Remove(e.Key);
-			else CustomProperties[e.Key] = e.Value;
-		}
-		object[] playerAndProps = { this, propertiesToSet };
-		Engine.Later(() => Engine.Broadcast("OnPhotonPlayerPropertiesChanged", (object)playerAndProps));
+			CustomProperties[e.Key] = e.Value;
 	}
 
 	public static PhotonPlayer Find(int ID)

@@ -7,13 +7,12 @@ namespace UnityEngine
 {
 	public enum HumanBodyBones
 	{
-		Hips, LeftUpperLeg, RightUpperLeg, LeftLowerLeg, RightLowerLeg, LeftFoot, RightFoot, Spine, Chest, Neck, Head,
-		LeftShoulder, RightShoulder, LeftUpperArm, RightUpperArm, LeftLowerArm, RightLowerArm, LeftHand, RightHand
+		Spine, Head
 	}
 
-	public enum AvatarTarget { Root, Body, LeftFoot, RightFoot, LeftHand, RightHand }
+	public enum AvatarTarget { RightHand }
 
-	public enum AvatarIKGoal { LeftFoot, RightFoot, LeftHand, RightHand }
+	public enum AvatarIKGoal { LeftHand }
 
 	public struct MatchTargetWeightMask
 	{

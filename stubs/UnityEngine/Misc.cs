@@ -19,7 +19,7 @@ namespace UnityEngine
 		internal static void Reset() { frameCount = 0; time = 0f; }
 	}
 
-	public enum KeyCode { None, A, D, E, M, S, W, Alpha1, Alpha2, LeftShift, Mouse1 }
+	public enum KeyCode { A, D, E, M, S, W, Alpha1, Alpha2, LeftShift, Mouse1 }
 
 	public static class Input
 	{
@@ -255,7 +255,7 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
 	public struct Scene
 	{

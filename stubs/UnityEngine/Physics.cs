@@ -188,7 +188,7 @@ namespace UnityEngine
 	}
 
 	[Flags]
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0, Below = 4 }
 
 	public class Rigidbody : Component
 	{

@@ -8,8 +8,6 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	public enum Space { World, Self }
-
 	public class Transform : Component
 	{
 		internal readonly List<Transform> children = new List<Transform>();
@@ -77,14 +75,8 @@ namespace UnityEngine
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
-		public void Rotate(Vector3 euler, Space relativeTo)
-		{
-			Quaternion q = Quaternion.Euler(euler);
-			if (relativeTo == Space.Self) localRotation = localRotation * q;
-			else rotation = q * rotation;
-		}
-
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
+		// Turns about the transform's own axes.
+		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
@@ -97,7 +89,6 @@ namespace UnityEngine
 	public sealed class RectTransform : Transform
 	{
 		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta;
 	}
 
 	static class Cloner
@@ -138,10 +129,7 @@ namespace UnityEngine
 			copy.transform.localRotation = source.transform.localRotation;
 			copy.transform.localScale = source.transform.localScale;
 			if (source.transform is RectTransform rs && copy.transform is RectTransform rc)
-			{
 				rc.anchoredPosition = rs.anchoredPosition;
-				rc.sizeDelta = rs.sizeDelta;
-			}
 			foreach (Component c in source.comps.ToArray())
 			{
 				if (c is Transform || !c) continue;
