@@ -23,7 +23,9 @@ public class MatchNetworkManager : Manager<MatchNetworkManager>
 	void Start()
 	{
 		//full health is set before the player exists, so nothing reads it unset
-		SetFullHealth(PhotonNetwork.player);
+		Hashtable _hp = new Hashtable();
+		_hp.Add("PlayerHP", (byte)100);
+		PhotonNetwork.player.SetCustomProperties(_hp);
 
 		Transform _spawn = getSpawnPoint();
 		PhotonNetwork.Instantiate(playerPrefab, _spawn.position, _spawn.rotation, 0);
@@ -111,13 +113,6 @@ public class MatchNetworkManager : Manager<MatchNetworkManager>
 		Hashtable _prop = new Hashtable();
 		_prop.Add(key, _count + 1);
 		_player.SetCustomProperties(_prop);
-	}
-
-	private void SetFullHealth(PhotonPlayer player)
-	{
-		Hashtable _hp = new Hashtable();
-		_hp.Add("PlayerHP", (byte)100);
-		player.SetCustomProperties(_hp);
 	}
 
 	private Transform getSpawnPoint()

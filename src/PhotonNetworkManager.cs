@@ -12,7 +12,7 @@ public class PhotonNetworkManager : Manager<PhotonNetworkManager>
 	public string gameVersion = "1.0";
 
 	/// <summary>
-	/// The region dropdown's index: 0 eu, 1 us, 2 asia, 3 jp. Any other index gives none, which
+	/// The region button's index: 0 eu, 1 us, 2 asia, 3 jp. Any other index gives none, which
 	/// cannot connect.
 	/// </summary>
 	public CloudRegionCode getRegionCode(int index)

@@ -28,9 +28,7 @@ namespace SensorToolkit
 		// The sphere's bounds share its centre, and their extents are its world radius.
 		static bool SphereTouches(Bounds sphere, Bounds box)
 		{
-			Vector3 c = sphere.center, min = box.min, max = box.max;
-			Vector3 nearest = new Vector3(Mathf.Clamp(c.x, min.x, max.x), Mathf.Clamp(c.y, min.y, max.y), Mathf.Clamp(c.z, min.z, max.z));
-			return (nearest - c).sqrMagnitude <= sphere.extents.x * sphere.extents.x;
+			return (box.ClosestPoint(sphere.center) - sphere.center).sqrMagnitude <= sphere.extents.x * sphere.extents.x;
 		}
 
 		internal override void EngineFixedStep() { Pulse(); }

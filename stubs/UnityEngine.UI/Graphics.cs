@@ -1,14 +1,12 @@
-// Stand-in for Unity UI: Graphic, Text and Image.
+// Stand-in for Unity UI: Text and Image.
 namespace UnityEngine.UI
 {
-	public abstract class Graphic : MonoBehaviour { }
-
-	public class Text : Graphic
+	public class Text : MonoBehaviour
 	{
 		public string text = "";
 	}
 
-	public class Image : Graphic
+	public class Image : MonoBehaviour
 	{
 		public Sprite sprite;
 	}

@@ -48,7 +48,6 @@ namespace UnityEngine
 
 		readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
 		readonly List<Layer> layers = new List<Layer>();
-		readonly Dictionary<AvatarIKGoal, (Vector3 pos, Quaternion rot, float posWeight, float rotWeight)> ik = new Dictionary<AvatarIKGoal, (Vector3, Quaternion, float, float)>();
 		Match match;
 		public bool applyRootMotion;
 		public Vector3 deltaPosition { get { return Vector3.zero; } }
@@ -74,17 +73,17 @@ namespace UnityEngine
 		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
 
 		// Moves the parameter towards the value as a critically damped spring over dampTime would.
-		public void SetFloat(int id, float value, float dampTime, float deltaTime)
+		void SetFloat(int id, float value, float dampTime, float deltaTime)
 		{
 			float current = GetFloat(id);
 			parameters[id] = dampTime <= 0f ? value : current + (value - current) * Mathf.Clamp01(deltaTime / dampTime);
 		}
 
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
-		public float GetFloat(int id) { return parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
+		float GetFloat(int id) { return parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
 		public void SetBool(string name, bool value) { parameters[StringToHash(name)] = value; }
 		public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-		public bool GetBool(int id) { return parameters.TryGetValue(id, out object v) && v is bool b && b; }
+		bool GetBool(int id) { return parameters.TryGetValue(id, out object v) && v is bool b && b; }
 		public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }
 		public void SetTrigger(string name) { parameters[StringToHash(name)] = true; }
 		public void ResetTrigger(string name) { parameters[StringToHash(name)] = false; }
@@ -134,11 +133,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { ik[goal] = Get(goal) with { pos = goalPosition }; }
-		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { ik[goal] = Get(goal) with { rot = goalRotation }; }
-		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { ik[goal] = Get(goal) with { posWeight = value }; }
-		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { ik[goal] = Get(goal) with { rotWeight = value }; }
-		(Vector3 pos, Quaternion rot, float posWeight, float rotWeight) Get(AvatarIKGoal goal) { return ik.TryGetValue(goal, out var v) ? v : (Vector3.zero, Quaternion.identity, 0f, 0f); }
+		// No skeleton is posed here, so IK goals change nothing.
+		public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
+		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
+		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
+		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
 
 		public void ApplyBuiltinRootMotion() { }
 
@@ -151,9 +150,11 @@ namespace UnityEngine
 				l.fadeLeft = Mathf.Max(0f, l.fadeLeft - dt);
 			}
 			ApplyMatch();
-			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled).ToArray()) Engine.Send(mb, "OnAnimatorMove");
-			for (int i = 0; i < Mathf.Max(1, layers.Count); i++)
-				foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled).ToArray()) Engine.Send(mb, "OnAnimatorIK", i);
+			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled).ToArray())
+			{
+				Engine.Send(mb, "OnAnimatorMove");
+				Engine.Send(mb, "OnAnimatorIK", 0);
+			}
 		}
 
 		// Moves the transform to the match position on the masked axes between the start and target normalized times.

@@ -10,7 +10,7 @@ namespace UnityEngine
 	public static class Engine
 	{
 		public const float FrameTime = 1f / 60f;
-		static readonly Dictionary<int, (string name, Action build)> scenes = new Dictionary<int, (string, Action)>();
+		static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
 		static readonly Dictionary<string, Object> resources = new Dictionary<string, Object>();
 		static List<Action> later = new List<Action>();
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -35,13 +35,12 @@ namespace UnityEngine
 
 		public static void Later(Action a) { later.Add(a); }
 
-		public static void RegisterScene(int buildIndex, string name, Action build) { scenes[buildIndex] = (name, build); }
+		public static void RegisterScene(int buildIndex, Action build) { scenes[buildIndex] = build; }
 
 		public static void AddResource(string path, Object asset) { resources[path] = asset; }
 
 		internal static Object GetResource(string path) { return resources.TryGetValue(path, out Object o) ? o : null; }
 
-		internal static string SceneName(int index) { return scenes.TryGetValue(index, out var s) ? s.name : ""; }
 
 		// A GameObject that is an asset: it is never updated and its components are not awoken; Instantiate clones it into the scene.
 		public static GameObject NewPrefab(string name)
@@ -87,14 +86,13 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static object Send(Component target, string method, params object[] args)
+		internal static void Send(Component target, string method, params object[] args)
 		{
 			MethodInfo m = FindMethod(target.GetType(), method);
-			if (m == null || (m.GetParameters().Length != 0 && m.GetParameters().Length != args.Length)) return null;
+			if (m == null || (m.GetParameters().Length != 0 && m.GetParameters().Length != args.Length)) return;
 			object[] pars = m.GetParameters().Length == 0 ? null : args;
-			try { return m.Invoke(target, pars); }
+			try { m.Invoke(target, pars); }
 			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
-			return null;
 		}
 
 		public static void LoadScene(int index) { sceneToLoad = index; }
@@ -107,7 +105,7 @@ namespace UnityEngine
 			foreach (GameObject go in objects.ToArray())
 				if (go && go.transform.parent == null && !go.IsAsset && !go.dontDestroy) Object.DestroyImmediate(go);
 			currentScene = index;
-			Build(scenes[index].build);
+			Build(scenes[index]);
 			SceneManagement.SceneManager.RaiseLoaded(index);
 		}
 

@@ -123,26 +123,21 @@ namespace UnityEngine
 			IncludeFields = true,
 			TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { FieldsOnly } }
 		};
-		static readonly JsonSerializerOptions pretty = new JsonSerializerOptions(options) { WriteIndented = true };
 
 		static void FieldsOnly(JsonTypeInfo info)
 		{
 			if (info.Kind != JsonTypeInfoKind.Object) return;
 			info.Properties.Clear();
-			for (Type t = info.Type; t != null && t != typeof(object); t = t.BaseType)
-				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					if (!(f.IsPublic || f.IsDefined(typeof(SerializeField), false)) || f.IsNotSerialized) continue;
-					JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
-					FieldInfo field = f;
-					p.Get = o => field.GetValue(o);
-					p.Set = (o, v) => field.SetValue(o, v);
-					info.Properties.Add(p);
-				}
+			foreach (FieldInfo f in Cloner.Serialized(info.Type))
+			{
+				JsonPropertyInfo p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+				p.Get = o => f.GetValue(o);
+				p.Set = (o, v) => f.SetValue(o, v);
+				info.Properties.Add(p);
+			}
 		}
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint) { return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : options); }
+		public static string ToJson(object obj) { return JsonSerializer.Serialize(obj, obj.GetType(), options); }
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
 	}
 
@@ -180,43 +175,25 @@ namespace UnityEngine
 
 	public class Sprite : Object { }
 
-	public class Material : Object
-	{
-		public Material() { }
-		public Material(Material source) { name = source.name; }
-	}
+	public class Material : Object { }
 
 	public class Renderer : Component
 	{
 		Material[] shared = new Material[0];
-		bool instanced;
 
-		public Material[] sharedMaterials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); instanced = false; } }
-		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } set { sharedMaterials = new[] { value }; } }
+		public Material sharedMaterial { get { return shared.Length > 0 ? shared[0] : null; } }
 
-		// Reading material(s) makes this renderer's own copies, named "NAME (Instance)" as Unity does.
-		public Material[] materials
-		{
-			get
-			{
-				if (!instanced)
-				{
-					shared = shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
-					instanced = true;
-				}
-				return (Material[])shared.Clone();
-			}
-			set { shared = (Material[])value.Clone(); instanced = true; }
-		}
+		// Read as a copy, as Unity does, so a change must be assigned back.
+		public Material[] materials { get { return (Material[])shared.Clone(); } set { shared = (Material[])value.Clone(); } }
 
+		// Replaces the first material.
 		public Material material
 		{
-			get { Material[] m = materials; return m.Length > 0 ? m[0] : null; }
 			set
 			{
-				Material[] m = shared.Length > 0 ? (Material[])shared.Clone() : new Material[1];
+				Material[] m = shared.Length > 0 ? materials : new Material[1];
 				m[0] = value;
-				materials = m;
+				shared = m;
 			}
 		}
 	}
@@ -260,7 +237,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public int buildIndex { get; internal set; }
-		public string name { get; internal set; }
 	}
 
 	public static class SceneManager
@@ -269,7 +245,7 @@ namespace UnityEngine.SceneManagement
 
 		public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex); }
 
-		public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.currentScene, name = Engine.SceneName(Engine.currentScene) }; }
+		public static Scene GetActiveScene() { return new Scene { buildIndex = Engine.currentScene }; }
 
 		internal static void RaiseLoaded(int index)
 		{

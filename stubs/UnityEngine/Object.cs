@@ -40,10 +40,10 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			T clone = (T)Cloner.Clone(original, false);
-			Transform t = clone is GameObject g ? g.transform : ((Component)(Object)clone).transform;
+			Transform t = ((GameObject)(Object)clone).transform;
 			t.position = position;
 			t.rotation = rotation;
-			Cloner.Wake(t.gameObject);
+			Cloner.Wake();
 			return clone;
 		}
 
@@ -56,9 +56,7 @@ namespace UnityEngine
 		{
 			if (!obj) return;
 			if (obj is GameObject go) go.DestroyGameObject();
-			else if (obj is Transform tr) tr.gameObject.DestroyGameObject();
-			else if (obj is Component c) c.DestroyComponent();
-			else obj.destroyed = true;
+			else ((Component)obj).DestroyComponent();
 		}
 
 		public static void DontDestroyOnLoad(Object target)
@@ -72,7 +70,7 @@ namespace UnityEngine
 		public static T[] FindObjectsOfType<T>() where T : Object
 		{
 			IEnumerable<Object> all = typeof(Component).IsAssignableFrom(typeof(T))
-				? Engine.components.Where(c => c && c.gameObject.activeInHierarchy && !c.gameObject.IsAsset && (!(c is Behaviour b) || b.enabled))
+				? Engine.components.Where(c => c.Live())
 				: Engine.objects.Where(g => g && g.activeInHierarchy && !g.IsAsset).Cast<Object>();
 			return all.OfType<T>().ToArray();
 		}
@@ -95,7 +93,6 @@ namespace UnityEngine
 			tr = (Transform)Activator.CreateInstance(trType);
 			Attach(tr);
 			Engine.objects.Add(this);
-			foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
 		}
 
 		public Transform transform { get { return tr; } }
@@ -264,20 +261,9 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { timers.RemoveAll(t => t.method == methodName); }
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
+		public Coroutine StartCoroutine(string methodName)
 		{
-			object routine = Engine.FindMethod(GetType(), methodName) == null ? null
-				: Engine.FindMethod(GetType(), methodName).Invoke(this, value == null ? null : new[] { value });
-			if (!(routine is IEnumerator e)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-			return Begin(e, methodName);
-		}
-
-		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
-
-		Coroutine Begin(IEnumerator routine, string methodName)
-		{
+			if (!(Engine.FindMethod(GetType(), methodName)?.Invoke(this, null) is IEnumerator routine)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			if (!go.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
@@ -332,7 +318,7 @@ namespace UnityEngine
 		internal bool done;
 		internal int tickedFrame = -1;
 		float resumeAt;
-		object waitingOn;
+		CustomYieldInstruction waitingOn;
 
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
@@ -352,8 +338,7 @@ namespace UnityEngine
 			if (done) return;
 			if (!owner || !owner.gameObject.activeInHierarchy) { Finish(); return; }
 			if (Time.time < resumeAt - 0.0001f) return;
-			if (waitingOn is Coroutine inner && !inner.done) return;
-			if (waitingOn is IEnumerator wait && wait.MoveNext()) return;
+			if (waitingOn != null && waitingOn.MoveNext()) return;
 			waitingOn = null;
 			atEndOfFrame = false;
 			tickedFrame = Time.frameCount;
@@ -364,9 +349,7 @@ namespace UnityEngine
 			object current = routine.Current;
 			if (current is WaitForSeconds w) resumeAt = Time.time + w.seconds;
 			else if (current is WaitForEndOfFrame) atEndOfFrame = true;
-			else if (current is Coroutine c) waitingOn = c;
 			else if (current is CustomYieldInstruction y) waitingOn = y.keepWaiting ? y : null;
-			else if (current is IEnumerator nested) waitingOn = owner.StartCoroutine(nested);
 		}
 	}
 }

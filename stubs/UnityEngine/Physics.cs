@@ -17,6 +17,10 @@ namespace UnityEngine
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
+		public Vector3 ClosestPoint(Vector3 p)
+		{
+			return new Vector3(Mathf.Clamp(p.x, min.x, max.x), Mathf.Clamp(p.y, min.y, max.y), Mathf.Clamp(p.z, min.z, max.z));
+		}
 		public bool Intersects(Bounds b)
 		{
 			return min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
@@ -47,7 +51,6 @@ namespace UnityEngine
 				if (instance == null) instance = new PhysicMaterial((sharedMaterial != null ? sharedMaterial.name : "Default") + " (Instance)");
 				return instance;
 			}
-			set { sharedMaterial = value; instance = null; }
 		}
 
 		// The collider as a box in its own transform's space (center and half size, unscaled).
@@ -61,8 +64,7 @@ namespace UnityEngine
 			{
 				if (IsSphere(out Vector3 c, out float r)) return new Bounds(c, Vector3.one * (2f * r));
 				LocalBox(out Vector3 lc, out Vector3 half);
-				Vector3 s = transform.lossyScale;
-				Vector3 h = new Vector3(Mathf.Abs(half.x * s.x), Mathf.Abs(half.y * s.y), Mathf.Abs(half.z * s.z));
+				Vector3 h = WorldHalf(half);
 				Quaternion q = transform.rotation;
 				Vector3 ax = q * Vector3.right, ay = q * Vector3.up, az = q * Vector3.forward;
 				Vector3 e = new Vector3(
@@ -71,6 +73,13 @@ namespace UnityEngine
 					Mathf.Abs(ax.z) * h.x + Mathf.Abs(ay.z) * h.y + Mathf.Abs(az.z) * h.z);
 				return new Bounds(transform.TransformPoint(lc), e * 2f);
 			}
+		}
+
+		// Half sizes scaled into world units, along the collider's own axes.
+		Vector3 WorldHalf(Vector3 half)
+		{
+			Vector3 s = transform.lossyScale;
+			return new Vector3(Mathf.Abs(half.x * s.x), Mathf.Abs(half.y * s.y), Mathf.Abs(half.z * s.z));
 		}
 
 		// Distance along the ray to this collider grown by `grow` (a cast shape's half extents in world space); false when the origin is inside.
@@ -91,10 +100,9 @@ namespace UnityEngine
 				return true;
 			}
 			LocalBox(out Vector3 lc, out Vector3 half);
-			Vector3 s = transform.lossyScale;
 			Quaternion q = transform.rotation;
 			Quaternion inv = Quaternion.Inverse(q);
-			Vector3 h = new Vector3(Mathf.Abs(half.x * s.x), Mathf.Abs(half.y * s.y), Mathf.Abs(half.z * s.z));
+			Vector3 h = WorldHalf(half);
 			Vector3[] axes = { Vector3.right, Vector3.up, Vector3.forward };
 			for (int i = 0; i < 3; i++)
 			{
@@ -155,14 +163,12 @@ namespace UnityEngine
 		public float height = 2f;
 		public float radius = 0.5f;
 		public bool isGrounded { get; private set; }
-		public Vector3 velocity { get; private set; }
 
 		internal override void LocalBox(out Vector3 c, out Vector3 half) { c = center; half = new Vector3(radius, height * 0.5f, radius); }
 
 		// Moves by `motion`; a downward move stops on the first collider under the feet, which makes it grounded.
-		public CollisionFlags Move(Vector3 motion)
+		public void Move(Vector3 motion)
 		{
-			Vector3 start = transform.position;
 			Vector3 feet = transform.TransformPoint(center) - Vector3.up * (height * 0.5f * transform.lossyScale.y);
 			Vector3 horizontal = new Vector3(motion.x, 0f, motion.z);
 			transform.position += horizontal;
@@ -176,8 +182,6 @@ namespace UnityEngine
 				transform.position += Vector3.up * (hit.point.y - feet.y);
 			}
 			else transform.position += Vector3.up * motion.y;
-			velocity = (transform.position - start) / Time.deltaTime;
-			return isGrounded ? CollisionFlags.Below : CollisionFlags.None;
 		}
 
 		public bool SimpleMove(Vector3 speed)
@@ -187,17 +191,13 @@ namespace UnityEngine
 		}
 	}
 
-	[Flags]
-	public enum CollisionFlags { None = 0, Below = 4 }
-
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
-		public bool isKinematic;
 
 		internal override void EngineFixedStep()
 		{
-			if (!isKinematic) transform.position += velocity * Time.fixedDeltaTime;
+			transform.position += velocity * Time.fixedDeltaTime;
 		}
 	}
 
@@ -221,11 +221,7 @@ namespace UnityEngine
 				{
 					found = true;
 					Vector3 p = origin + dir * d;
-					if (half != Vector3.zero)
-					{
-						Bounds b = c.bounds;
-						p = new Vector3(Mathf.Clamp(p.x, b.min.x, b.max.x), Mathf.Clamp(p.y, b.min.y, b.max.y), Mathf.Clamp(p.z, b.min.z, b.max.z));
-					}
+					if (half != Vector3.zero) p = c.bounds.ClosestPoint(p);
 					hit = new RaycastHit { point = p, normal = n, distance = d, collider = c };
 				}
 			return found;

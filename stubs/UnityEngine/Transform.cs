@@ -33,13 +33,13 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-		public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -95,7 +95,7 @@ namespace UnityEngine
 	{
 		internal static Object Clone(Object original, bool wake = true)
 		{
-			GameObject source = original is GameObject g ? g : ((Component)original).gameObject;
+			GameObject source = (GameObject)original;
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			Engine.loading++;
 			GameObject copy;
@@ -109,11 +109,11 @@ namespace UnityEngine
 					if (pair.Key is Component from && !(from is Transform)) CopyFields(from, pair.Value, map);
 			}
 			finally { Engine.loading--; }
-			if (wake) Wake(copy);
-			return (Object)map[original];
+			if (wake) Wake();
+			return copy;
 		}
 
-		internal static void Wake(GameObject copy)
+		internal static void Wake()
 		{
 			if (Engine.loading == 0) Engine.AwakePending();
 		}
@@ -128,8 +128,6 @@ namespace UnityEngine
 			copy.transform.localPosition = source.transform.localPosition;
 			copy.transform.localRotation = source.transform.localRotation;
 			copy.transform.localScale = source.transform.localScale;
-			if (source.transform is RectTransform rs && copy.transform is RectTransform rc)
-				rc.anchoredPosition = rs.anchoredPosition;
 			foreach (Component c in source.comps.ToArray())
 			{
 				if (c is Transform || !c) continue;
@@ -143,7 +141,7 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static IEnumerable<FieldInfo> Serialized(Type type)
+		internal static IEnumerable<FieldInfo> Serialized(Type type)
 		{
 			for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
