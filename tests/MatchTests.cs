@@ -216,8 +216,8 @@ public class MatchTests
 		Action sync = () =>
 		{
 			PhotonStream written = new PhotonStream(true);
-			pc.GetComponent<NetworkPlayer>().OnPhotonSerializeView(written, new PhotonMessageInfo(PhotonNetwork.player));
-			proxy.OnPhotonSerializeView(new PhotonStream(written), new PhotonMessageInfo(PhotonNetwork.player));
+			pc.GetComponent<NetworkPlayer>().OnPhotonSerializeView(written, new PhotonMessageInfo());
+			proxy.OnPhotonSerializeView(new PhotonStream(written), new PhotonMessageInfo());
 		};
 
 		w.Do("axis Mouse X 1", "axis Vertical 1", "wait 0.5");

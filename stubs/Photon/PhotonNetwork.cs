@@ -24,8 +24,8 @@ public static class PhotonNetwork
 	public static CloudRegionCode CloudRegion { get; private set; }
 	public static Room room { get; private set; }
 	public static bool inRoom { get { return room != null; } }
-	// The local player is the master client of the room it is in.
-	public static bool isMasterClient { get { return room != null; } }
+	// The master client is the player who has been in the room longest.
+	public static bool isMasterClient { get { return room != null && room.players[0] == player; } }
 	public static PhotonPlayer[] playerList { get { return room != null ? room.players.ToArray() : new[] { player }; } }
 
 	public static bool ConnectToRegion(CloudRegionCode region, string gameVersion)
@@ -68,7 +68,7 @@ public static class PhotonNetwork
 				Fail("OnPhotonCreateRoomFailed", 32766, "A game with the specified id already exist.");
 				return;
 			}
-			Room created = new Room(roomName, roomOptions ?? new RoomOptions());
+			Room created = new Room(roomName, roomOptions);
 			rooms.Add(created);
 			Enter(created);
 		});
@@ -98,9 +98,7 @@ public static class PhotonNetwork
 		{
 			if (!connected || inRoom) return;
 			Room found = rooms.FirstOrDefault(r => r.IsOpen && !r.IsFull
-				&& (expectedMaxPlayers == 0 || r.MaxPlayers == expectedMaxPlayers)
-				&& (expectedCustomRoomProperties == null || expectedCustomRoomProperties.Keys.Cast<object>()
-					.All(k => Equals(r.LobbyProperties()[k], expectedCustomRoomProperties[k]))));
+				&& expectedCustomRoomProperties.Keys.Cast<object>().All(k => Equals(r.LobbyProperties()[k], expectedCustomRoomProperties[k])));
 			if (found == null) Fail("OnPhotonRandomJoinFailed", 32760, "No match found");
 			else Enter(found);
 		});

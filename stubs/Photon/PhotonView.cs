@@ -13,12 +13,6 @@ public enum PhotonTargets { All, Others, MasterClient }
 
 public struct PhotonMessageInfo
 {
-	public readonly PhotonPlayer sender;
-
-	public PhotonMessageInfo(PhotonPlayer sender)
-	{
-		this.sender = sender;
-	}
 }
 
 public class PhotonStream
@@ -78,22 +72,13 @@ public class PhotonView : MonoBehaviour
 
 	void Deliver(string methodName, object[] parameters)
 	{
-		parameters = parameters ?? new object[0];
 		bool found = false;
 		foreach (MonoBehaviour component in GetComponents<MonoBehaviour>())
 		{
 			MethodInfo method = FindRPC(component.GetType(), methodName);
-			ParameterInfo[] declared = method == null ? null : method.GetParameters();
-			if (method == null || declared.Length < parameters.Length) continue;
+			if (method == null || method.GetParameters().Length != parameters.Length) continue;
 			found = true;
-			object[] args = new object[declared.Length];
-			for (int i = 0; i < declared.Length; i++)
-			{
-				if (i < parameters.Length) args[i] = parameters[i];
-				else if (declared[i].ParameterType == typeof(PhotonMessageInfo)) args[i] = new PhotonMessageInfo(PhotonNetwork.player);
-				else args[i] = declared[i].DefaultValue;
-			}
-			method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, args, null);
+			method.Invoke(component, BindingFlags.DoNotWrapExceptions, null, parameters, null);
 		}
 		if (!found)
 			Debug.LogError("PhotonView with ID " + viewID + ": no [PunRPC] method \"" + methodName + "\" on " + gameObject.name);

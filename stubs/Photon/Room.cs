@@ -53,12 +53,12 @@ public class Room : RoomInfo
 	internal Room(string name, RoomOptions options)
 		: base(name, options.MaxPlayers, Copy(options.CustomRoomProperties))
 	{
-		lobbyKeys = options.CustomRoomPropertiesForLobby ?? new string[0];
+		lobbyKeys = options.CustomRoomPropertiesForLobby;
 	}
 
 	public override int PlayerCount { get { return players.Count; } }
 	public new bool IsOpen { get { return open; } set { open = value; } }
-	internal bool IsFull { get { return MaxPlayers > 0 && players.Count >= MaxPlayers; } }
+	internal bool IsFull { get { return players.Count >= MaxPlayers; } }
 
 	internal Hashtable LobbyProperties()
 	{
@@ -71,8 +71,7 @@ public class Room : RoomInfo
 	static Hashtable Copy(Hashtable source)
 	{
 		Hashtable copy = new Hashtable();
-		if (source != null)
-			foreach (System.Collections.DictionaryEntry e in source) copy[e.Key] = e.Value;
+		foreach (System.Collections.DictionaryEntry e in source) copy[e.Key] = e.Value;
 		return copy;
 	}
 }

@@ -85,18 +85,13 @@ namespace PlayFab
             return a.PlayFabId;
         }
 
-        static bool Wanted(List<string> keys, string key) { return keys == null || keys.Contains(key); }
 
         public static LoginResult LoginWithCustomID(LoginWithCustomIDRequest r)
         {
-            if (string.IsNullOrEmpty(r.CustomId))
-                throw new Failure(400, "Invalid input parameters: CustomId is required.");
             Store s = Load();
             Account a = s.Accounts.Values.FirstOrDefault(x => x.CustomId == r.CustomId);
             if (a == null)
             {
-                if (!r.CreateAccount)
-                    throw new Failure(404, "User not found");
                 a = Create(s);
                 a.CustomId = r.CustomId;
                 Save(s);
@@ -143,17 +138,14 @@ namespace PlayFab
 
         public static GetAccountInfoResult GetAccountInfo(GetAccountInfoRequest r)
         {
-            Store s = Load();
-            Account a = Current(s);
-            if (!string.IsNullOrEmpty(r.PlayFabId) && !s.Accounts.TryGetValue(r.PlayFabId, out a))
-                throw new Failure(404, "User not found");
-            return new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = a.PlayFabId, Username = a.Username, TitleInfo = new UserTitleInfo() } };
+            Account a = Current(Load());
+            return new GetAccountInfoResult { AccountInfo = new UserAccountInfo { PlayFabId = a.PlayFabId, Username = a.Username } };
         }
 
         public static GetTitleDataResult GetTitleData(GetTitleDataRequest r)
         {
             Current(Load());
-            return new GetTitleDataResult { Data = LoadTitle().TitleData.Where(kv => Wanted(r.Keys, kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value) };
+            return new GetTitleDataResult { Data = LoadTitle().TitleData.Where(kv => r.Keys.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value) };
         }
 
         public static GetPlayerStatisticsResult GetPlayerStatistics(GetPlayerStatisticsRequest r)
@@ -161,7 +153,7 @@ namespace PlayFab
             Account a = Current(Load());
             return new GetPlayerStatisticsResult
             {
-                Statistics = a.Statistics.Where(kv => Wanted(r.StatisticNames, kv.Key))
+                Statistics = a.Statistics.Where(kv => r.StatisticNames.Contains(kv.Key))
                     .Select(kv => new StatisticValue { StatisticName = kv.Key, Value = kv.Value }).ToList()
             };
         }
@@ -179,7 +171,7 @@ namespace PlayFab
         public static GetUserDataResult GetUserData(GetUserDataRequest r)
         {
             Account a = Current(Load());
-            return new GetUserDataResult { Data = a.Data.Where(kv => Wanted(r.Keys, kv.Key)).ToDictionary(kv => kv.Key, kv => new UserDataRecord { Value = kv.Value }) };
+            return new GetUserDataResult { Data = a.Data.Where(kv => r.Keys.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => new UserDataRecord { Value = kv.Value }) };
         }
 
         public static UpdateUserDataResult UpdateUserData(UpdateUserDataRequest r)
