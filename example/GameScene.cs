@@ -90,7 +90,6 @@ public static partial class Scenes
 		Box("MediumWall", new Vector3(6f, 0.75f, 3f), new Vector3(1.5f, 1.5f, 0.5f), Prefabs.VaultLayer, concrete);
 		Box("HighWall", new Vector3(9f, 1f, 3f), new Vector3(1.5f, 2f, 0.5f), Prefabs.VaultLayer, concrete);
 		Zombie("Zombie1", new Vector3(-4f, -2f, 12f), flesh);
-		Zombie("Zombie2", new Vector3(5f, -2f, 14f), flesh);
 	}
 
 	static MotionAnimationData S(string state) { return new MotionAnimationData { stateName = state }; }
@@ -99,7 +98,6 @@ public static partial class Scenes
 	static MecAnim Vault(string name, Transform parent, string state)
 	{
 		MecAnim m = Make.Add<MecAnim>(name, parent);
-		m.moveName = state;
 		m.matchMotions = new List<MatchMotion>
 		{
 			new MatchMotion

@@ -81,7 +81,6 @@ public static partial class Scenes
 		Menu menu = Make.Add<Menu>("MainMenu");
 		Transform t = menu.transform;
 		menu.fadeGroup = Make.Add<CanvasGroup>("Fade", t);
-		menu.fadeGroup.alpha = 0f;
 		menu.allPageMenu = new List<Menu.PageMenu>();
 
 		HomePage home = Page<HomePage>(menu, Menu.Pages.HomePage);

@@ -23,7 +23,6 @@ public static partial class Prefabs
 			Decal.AddComponent<PoolMe>().despawnTime = 10f;
 			HitEffect = Engine.NewPrefab("BulletHit");
 			HitEffect.AddComponent<AudioSource>();
-			HitEffect.AddComponent<BulletHitEffect>();
 			HitEffect.AddComponent<PoolMe>().despawnTime = 1f;
 			Engine.AddResource("Player", Player());
 		});
@@ -31,7 +30,7 @@ public static partial class Prefabs
 
 	static GameObject Made(string name, Action<GameObject> build)
 	{
-		if (!made.TryGetValue(name, out GameObject go) || !go)
+		if (!made.TryGetValue(name, out GameObject go))
 			Engine.Build(() => build(made[name] = go = Engine.NewPrefab(name)));
 		return go;
 	}
@@ -82,7 +81,7 @@ public static partial class Prefabs
 
 	public static GameObject WeaponModel(string id)
 	{
-		return Made("Model_" + id, m => m.AddComponent<MeshRenderer>());
+		return Made("Model_" + id, m => { });
 	}
 
 	// Bones are named after HumanBodyBones; the chest (Spine's first child, bent by the spine angle) carries nothing.

@@ -31,7 +31,7 @@ public class AccountTests
 		return w;
 	}
 
-	static string Data(World w, string user, string key)
+	internal static string Data(World w, string user, string key)
 	{
 		return w.Account(user).GetProperty("Data").GetProperty(key).GetString();
 	}

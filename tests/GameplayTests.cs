@@ -158,11 +158,8 @@ public class GameplayTests
 	[Fact]
 	public void J14_Shotgun_AmmoHudCountsRoundsPerPellet_AShotSpendsAPelletEach()
 	{
-		World w = new World();
-		// Match.Start's steps with the shotgun chosen in the loadout first.
-		w.Do("wait 2", "click GuestButton", "wait 2", "click LoadoutButton", "click NextButton", "click BuyButton", "wait 0.5",
-			"click SelectButton", "click LoadoutBackButton", "click MultiplayerButton", "click RegionButton1", "wait 0.2",
-			"click OpenCreateMatchButton", "choose ModeDropdown 1", "click CreateButton", "wait 0.5", "click SpawnButton", "wait 0.5");
+		// The shotgun chosen in the loadout first.
+		World w = Match.Start(1, "click LoadoutButton", "click NextButton", "click BuyButton", "wait 0.5", "click SelectButton", "click LoadoutBackButton");
 		Gun gun = Aimed(w);
 		Assert.Equal(8, gun.gunData.pelletCount);
 		Assert.Equal("6", World.TextOf("CurrAmmo"));

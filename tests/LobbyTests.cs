@@ -7,14 +7,11 @@ using Xunit;
 // Issue 5: the multiplayer lobby (J11) and the match start (J12).
 public class LobbyTests
 {
-	// An active page or Text of that name.
-	internal static bool Shown(string name) { return Commands.Screen().Any(s => s == "page " + name || s.StartsWith(name + ": ")); }
-
 	// Guest, the multiplayer page and a region: the lobby's menu sub page.
 	static World Lobby()
 	{
-		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "click RegionButton1", "wait 0.2");
+		World w = AccountTests.Guest();
+		w.Do("click MultiplayerButton", "click RegionButton1", "wait 0.2");
 		return w;
 	}
 
@@ -33,17 +30,16 @@ public class LobbyTests
 	[Fact]
 	public void J11_Lobby_RegionConnects_BackDisconnects_SameRegionAgain_CreateMakesRoomOfChosenModeAndSize()
 	{
-		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2");
+		World w = AccountTests.Guest();
 		for (int i = 0; i < 2; i++)
 		{
 			w.Do("click MultiplayerButton", "click RegionButton0", "wait 0.2");
 			Assert.True(PhotonNetwork.connected);
 			Assert.Equal(CloudRegionCode.eu, PhotonNetwork.CloudRegion);
-			Assert.True(Shown("LobbyPage"));
+			Assert.True(World.Shown("LobbyPage"));
 			w.Do("click LobbyBackButton", "wait 0.2");
 			Assert.False(PhotonNetwork.connected);
-			Assert.True(Shown("MainPage"));
+			Assert.True(World.Shown("MainPage"));
 		}
 
 		w.Do("click MultiplayerButton", "click RegionButton2", "wait 0.2", "click OpenCreateMatchButton",
@@ -59,11 +55,11 @@ public class LobbyTests
 	[Fact]
 	public void J11_FailedConnection_RegionNone_ReturnsToRegionPage()
 	{
-		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "click RegionButton4", "wait 0.2");
+		World w = AccountTests.Guest();
+		w.Do("click MultiplayerButton", "click RegionButton4", "wait 0.2");
 		Assert.False(PhotonNetwork.connected);
-		Assert.True(Shown("RegionPage"));
-		Assert.False(Shown("LobbyPage"));
+		Assert.True(World.Shown("RegionPage"));
+		Assert.False(World.Shown("LobbyPage"));
 	}
 
 	[Fact]
@@ -74,7 +70,7 @@ public class LobbyTests
 		w.Do("click OpenCreateMatchButton", "click JoinRandomButton0", "wait 0.2");
 		Assert.False(PhotonNetwork.inRoom);
 		Assert.Contains("No open match", World.TextOf("MessageText"));
-		Assert.True(Shown("CreateMatchPage"));
+		Assert.True(World.Shown("CreateMatchPage"));
 
 		w.Do("click OkButton", "click JoinRandomButton1", "wait 0.5");
 		Assert.Equal("Alpha", PhotonNetwork.room.Name);
@@ -93,8 +89,8 @@ public class LobbyTests
 			new[] { "Room0Name", "Room0Players", "Room0Mode", "Room0Map" }.Select(World.TextOf));
 		Assert.Equal(new[] { "Beta", "1 / 4", "Free for all", "m" },
 			new[] { "Room1Name", "Room1Players", "Room1Mode", "Room1Map" }.Select(World.TextOf));
-		Assert.True(Shown("Room0JoinButton") && !Shown("Room0Full"));
-		Assert.True(Shown("Room1Full") && !Shown("Room1JoinButton"));
+		Assert.True(World.Shown("Room0JoinButton") && !World.Shown("Room0Full"));
+		Assert.True(World.Shown("Room1Full") && !World.Shown("Room1JoinButton"));
 		Assert.False(World.Get<MatchRoomInfo>().allRoomList[2].gameObject.activeSelf);
 
 		w.Do("click Room0JoinButton", "wait 0.5");
@@ -127,12 +123,12 @@ public class LobbyTests
 		Assert.Equal(100f, World.Get<bl_HudDamageManager>().Health);
 		Assert.Equal((byte)100, PhotonNetwork.player.CustomProperties["PlayerHP"]);
 		Assert.True(Vector3.Distance(Commands.Find("CameraRig").transform.position, Commands.Find("CameraTarget").transform.position) < 0.1f);
-		Assert.True(Shown("SpawnMenu"));
+		Assert.True(World.Shown("SpawnMenu"));
 
 		w.Do("axis Vertical 1", "wait 0.5", "axis Vertical 0", "wait 0.2");
 		Assert.True(pc.myTransform.position.z > 0.5f);
 		w.Do("click SpawnButton", "wait 0.2");
-		Assert.True(Shown("GamePlayMenu") && !Shown("SpawnMenu"));
+		Assert.True(World.Shown("GamePlayMenu") && !World.Shown("SpawnMenu"));
 		Assert.True(Vector3.Distance(Vector3.zero, pc.myTransform.position) < 0.05f);
 	}
 }

@@ -1,12 +1,13 @@
 using UnityEngine;
 
-// Into a match as a person gets there: guest, multiplayer, a region, create a match of this mode, spawn.
+// Into a match as a person gets there: guest, the given menu steps, multiplayer, a region, create a match of this mode, spawn.
 public static class Match
 {
-	public static World Start(int mode = 1)
+	public static World Start(int mode = 1, params string[] menuSteps)
 	{
-		World w = new World();
-		w.Do("wait 2", "click GuestButton", "wait 2", "click MultiplayerButton", "click RegionButton1", "wait 0.2",
+		World w = AccountTests.Guest();
+		w.Do(menuSteps);
+		w.Do("click MultiplayerButton", "click RegionButton1", "wait 0.2",
 			"click OpenCreateMatchButton", "choose ModeDropdown " + mode, "click CreateButton", "wait 0.5", "click SpawnButton", "wait 0.5");
 		return w;
 	}

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using GameMenuSpace;
 using OneShotMP;
@@ -37,8 +36,6 @@ public class MatchTests
 		return w.Do("key Fire1 down", "wait " + seconds, "key Fire1 up", "wait 0.3");
 	}
 
-	static bool Active(string name) { return LobbyTests.Shown(name); }
-
 	static object Prop(PhotonPlayer p, string key) { return p.CustomProperties[key]; }
 
 	static Animator AnimatorOf(NetworkPlayer p) { return p.GetComponent<PlayerController>().myTransform.GetComponent<Animator>(); }
@@ -57,7 +54,7 @@ public class MatchTests
 		Aim(w);
 		Fire(w, 0.05f);
 		Assert.Equal((byte)90, Prop(bob, "PlayerHP"));
-		Assert.True(Active("Hitmarker"));
+		Assert.True(World.Shown("Hitmarker"));
 
 		Fire(w, 1.5f);
 		Assert.Equal(1, Prop(bob, "Deaths"));
@@ -82,7 +79,7 @@ public class MatchTests
 		Aim(w);
 		Fire(w, 0.05f);
 		Assert.Equal((byte)100, Prop(carol, "PlayerHP"));
-		Assert.False(Active("Hitmarker"));
+		Assert.False(World.Shown("Hitmarker"));
 
 		w = Match.Start(0);
 		PhotonNetwork.AddRemotePlayer();
@@ -131,11 +128,11 @@ public class MatchTests
 		Assert.Equal(1, Prop(bob, "Kills"));
 
 		w.Wait(4.9f);
-		Assert.False(Active("SpawnMenu"));
+		Assert.False(World.Shown("SpawnMenu"));
 		w.Wait(0.2f);
-		Assert.True(Active("SpawnMenu"));
+		Assert.True(World.Shown("SpawnMenu"));
 		w.Do("click SpawnButton", "wait 0.1");
-		Assert.True(Active("GamePlayMenu"));
+		Assert.True(World.Shown("GamePlayMenu"));
 		Assert.Equal(PlayerController.AbilityType.Locomotive, pc.currentAbilityType);
 		Assert.True(pc.myTransform.position.magnitude < 0.05f);
 		Assert.Equal(100f, World.Get<bl_HudDamageManager>().Health);
@@ -192,12 +189,7 @@ public class MatchTests
 		Assert.True(a.GetBool("Stop"));
 		send(12, new byte[] { 0 });                 // DodgeEvent
 		Assert.True(InState(a, 0, "Dodge"));
-		StringWriter log = new StringWriter();
-		TextWriter stdout = Console.Out;
-		Console.SetOut(log);
-		send(20, new byte[] { 12 });                // OnDamage
-		Console.SetOut(stdout);
-		Assert.Contains("Damage: 12", log.ToString());
+		Assert.Contains("Damage: 12", World.Printed(() => send(20, new byte[] { 12 })));   // OnDamage
 		send(21, null);                             // OnDeath
 		Assert.True(proxy.isDead);
 		send(22, new Vector3(1f, 0f, 2f));          // Revive
@@ -272,18 +264,18 @@ public class MatchTests
 	public void J20_GameMenu_PagesByType_CrosshairOnAimAndHipFire()
 	{
 		World w = Match.Start(1);
-		Assert.True(Active("GamePlayMenu") && !Active("Crosshair"));
+		Assert.True(World.Shown("GamePlayMenu") && !World.Shown("Crosshair"));
 		w.Do("drag SlideSelector 100", "wait 0.6", "key Mouse1 down", "wait 0.1", "key Mouse1 up", "wait 0.2");
-		Assert.True(Active("Crosshair"));
+		Assert.True(World.Shown("Crosshair"));
 		w.Do("key Mouse1 down", "wait 0.1", "key Mouse1 up", "wait 0.2");
-		Assert.False(Active("Crosshair"));
+		Assert.False(World.Shown("Crosshair"));
 		w.Do("key Fire1 down", "wait 0.1");
-		Assert.True(Active("Crosshair"));
+		Assert.True(World.Shown("Crosshair"));
 		w.Do("key Fire1 up", "wait 0.2");
-		Assert.False(Active("Crosshair"));
+		Assert.False(World.Shown("Crosshair"));
 
 		GameMenu.Instance.OpenPage(Pages.SpawnMenu);
-		Assert.True(Active("SpawnMenu") && !Active("GamePlayMenu"));
+		Assert.True(World.Shown("SpawnMenu") && !World.Shown("GamePlayMenu"));
 	}
 
 	[Fact]
@@ -293,8 +285,8 @@ public class MatchTests
 		foreach ((int index, string shown) in new[] { (1, "WinText"), (0, "DrawText"), (2, "LossText") })
 		{
 			GameMenu.Instance.OpenPage(Pages.GameOver, index);
-			Assert.Equal(new[] { shown }, new[] { "WinText", "DrawText", "LossText" }.Where(Active));
-			Assert.False(Active("GamePlayMenu"));
+			Assert.Equal(new[] { shown }, new[] { "WinText", "DrawText", "LossText" }.Where(World.Shown));
+			Assert.False(World.Shown("GamePlayMenu"));
 		}
 	}
 }

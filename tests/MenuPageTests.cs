@@ -7,8 +7,6 @@ using Xunit;
 
 public class MenuPageTests
 {
-	static bool Shown(string name) { return Commands.Screen().Any(l => l.StartsWith(name + ":")); }
-
 	static int Backend(World w, string user, string currency)
 	{
 		return w.Account(user).GetProperty("Currency").GetProperty(currency).GetInt32();
@@ -74,10 +72,10 @@ public class MenuPageTests
 		World w = AccountTests.Registered("dot");
 		w.Do("click LoadoutButton");
 		AssertWeapon("Assault Rifle", 10, 80, 0.9f, 0.7f);
-		Assert.True(Shown("SelectedText"));
+		Assert.True(World.Shown("SelectedText"));
 		w.Do("click NextButton");
 		AssertWeapon("Shotgun", 40, 30, 0.2f, 0.2f);
-		Assert.True(Shown("BuyButton"));
+		Assert.True(World.Shown("BuyButton"));
 		w.Do("click NextButton");
 		Assert.Equal("Assault Rifle", World.TextOf("WeaponNameText"));
 		w.Do("click PrevButton");
@@ -95,14 +93,14 @@ public class MenuPageTests
 		CharacterManager cm = CharacterManager.GetInstance();
 		w.Do("click LoadoutButton", "click CharacterTabButton");
 		LoadoutPage lo = World.Get<LoadoutPage>();
-		Assert.False(Shown("WeaponNameText"));
+		Assert.False(World.Shown("WeaponNameText"));
 		for (int k = 0; k < cm.allCharacters.Count; k++, w.Do("click NextButton"))
 		{
 			Character c = cm.allCharacters[(cm.selectedIndex + k) % cm.allCharacters.Count];
 			CharacterInfo model = lo.allCharacters.Single(m => m.gameObject.activeSelf);
 			Assert.Same(lo.allCharacters[c.modelIndex], model);
 			Assert.Equal(c.data.characterID, model.bodyRenderer.sharedMaterial.name);
-			Assert.Equal((k == 0, k != 0), (Shown("SelectedText"), Shown("BuyButton")));
+			Assert.Equal((k == 0, k != 0), (World.Shown("SelectedText"), World.Shown("BuyButton")));
 		}
 	}
 
@@ -113,18 +111,18 @@ public class MenuPageTests
 		w.Do("click LoadoutButton", "click NextButton", "click BuyButton");
 		Assert.Equal("Buy Weapon", World.TextOf("ConfirmText"));
 		w.Do("click YesButton", "wait 0.1");
-		Assert.Equal((false, true), (Shown("BuyButton"), Shown("SelectButton")));
+		Assert.Equal((false, true), (World.Shown("BuyButton"), World.Shown("SelectButton")));
 		w.Do("click CharacterTabButton", "click NextButton", "click BuyButton", "click YesButton", "wait 1");
 		w = w.Restart();
 		w.Do("wait 3", "click LoadoutButton", "click NextButton");
-		Assert.Equal((false, true), (Shown("BuyButton"), Shown("SelectButton")));
+		Assert.Equal((false, true), (World.Shown("BuyButton"), World.Shown("SelectButton")));
 		w.Do("click SelectButton", "wait 1");
-		Assert.True(Shown("SelectedText"));
-		WeaponSaveData saved = JsonUtility.FromJson<WeaponSaveData>(w.Account("fox").GetProperty("Data").GetProperty("UserWeaponData").GetString());
+		Assert.True(World.Shown("SelectedText"));
+		WeaponSaveData saved = JsonUtility.FromJson<WeaponSaveData>(AccountTests.Data(w, "fox", "UserWeaponData"));
 		Assert.Equal("shotgun", saved.selectedWeapons.primarySelection);
 		Assert.True(saved.allWeaponData.Single(d => d.weaponID == "shotgun").unlocked);
 		w.Do("click CharacterTabButton", "click NextButton");
-		Assert.Equal((false, true), (Shown("BuyButton"), Shown("SelectButton")));
+		Assert.Equal((false, true), (World.Shown("BuyButton"), World.Shown("SelectButton")));
 	}
 
 	[Fact]
@@ -136,7 +134,7 @@ public class MenuPageTests
 		w.Do("click BuyButton", "wait 0.1");
 		Assert.DoesNotContain("popup ConfirmPopUp", Commands.Screen());
 		Assert.Equal("Error!", World.TextOf("MessageText"));
-		Assert.True(Shown("BuyButton"));
+		Assert.True(World.Shown("BuyButton"));
 		Assert.False(WeaponManager.GetInstance().getWeaponInfo("shotgun").wepData.unlocked);
 	}
 

@@ -37,11 +37,7 @@ public class ToolTests
 		new World();
 		string file = File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "playfab-title.json"));
 		string gameData = JsonDocument.Parse(file).RootElement.GetProperty("TitleData").GetProperty("GAMEDATA").GetString();
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { typeof(WeaponManager).GetMethod("GenerateData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(WeaponManager.GetInstance(), null); }
-		finally { Console.SetOut(console); }
-		Assert.Equal(gameData, printed.ToString().Trim());
+		string printed = World.Printed(() => typeof(WeaponManager).GetMethod("GenerateData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(WeaponManager.GetInstance(), null));
+		Assert.Equal(gameData, printed.Trim());
 	}
 }

@@ -53,4 +53,18 @@ public class World
 	public static T Get<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
 	public static string TextOf(string name) { return Commands.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
+
+	// An active page or Text of that name.
+	public static bool Shown(string name) { return Commands.Screen().Any(s => s == "page " + name || s.StartsWith(name + ": ")); }
+
+	// What the action writes to the console.
+	public static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
 }

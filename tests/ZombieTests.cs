@@ -10,10 +10,9 @@ public class ZombieTests
 {
 	static Transform Body { get { return World.Get<PlayerController>().myTransform; } }
 
-	// Zombie1 put at a spot and started over (OnEnable idles it); Zombie2 is put away so it cannot join in.
+	// Zombie1 put at a spot and started over (OnEnable idles it).
 	static ZombieAI Zombie(Vector3 at)
 	{
-		Commands.Find("Zombie2").SetActive(false);
 		GameObject z = Commands.Find("Zombie1");
 		z.SetActive(false);
 		z.transform.position = at;

@@ -200,8 +200,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer { }
 
-	public class MeshRenderer : Renderer { }
-
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
