@@ -38,7 +38,10 @@ public class AuthManager : Manager<AuthManager> {
     public class LocalUser
     {
         public string userName;
+        // Typed into the home page for the login; never saved.
+        [NonSerialized]
         public string password;
+        public string customId;
     }
 
     protected override void ManagerAwake()
@@ -105,10 +108,15 @@ public class AuthManager : Manager<AuthManager> {
         callVoidEvent(onLoaded);
     }
 
+    // The quick login keeps a random id linked to the account, not the password.
     public void SaveLocalUser(LocalUser newUser)
     {
-        string save = JsonUtility.ToJson(newUser);
-        PlayerPrefs.SetString("LocalUser", save);
+        newUser.customId = Guid.NewGuid().ToString();
+        PlayFabClientAPI.LinkCustomID(new LinkCustomIDRequest { CustomId = newUser.customId }, linked =>
+        {
+            string save = JsonUtility.ToJson(newUser);
+            PlayerPrefs.SetString("LocalUser", save);
+        }, error => DebugMessage(error.ErrorMessage));
     }
 
     public bool QuickLogin()
@@ -116,7 +124,10 @@ public class AuthManager : Manager<AuthManager> {
         if (PlayerPrefs.HasKey("LocalUser"))
         {
             LocalUser user = JsonUtility.FromJson<LocalUser>(PlayerPrefs.GetString("LocalUser"));
-            Login(user.userName, user.password);
+            callVoidEvent(onLoginStart);
+            var request = new LoginWithCustomIDRequest { CustomId = user.customId, CreateAccount = false };
+            PlayFabClientAPI.LoginWithCustomID(request, sucess => HandleLoginResult(sucess.PlayFabId),
+                error => callVoidEvent_String(onLoginFail, error.ErrorMessage));
             return true;
         }
         return false;
@@ -205,6 +216,8 @@ public class AuthManager : Manager<AuthManager> {
                 DebugMessage(accountInfoError.ErrorMessage);
                 noConnection = true;
             }
+            else
+                callVoidEvent_String(onLoginFail, accountInfoError.ErrorMessage);
         });
     }
 
@@ -294,7 +307,7 @@ public class AuthManager : Manager<AuthManager> {
         if (OnEarlyLogin_FAIL == null)
             return;
 
-        if(obj.HttpCode == 400)
+        if(obj.HttpCode == 0)
         {
             OnEarlyLogin_FAIL("No Connection Detected!");
         }

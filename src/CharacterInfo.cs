@@ -116,7 +116,7 @@ public class CharacterInfo : MonoBehaviour {
                 beardMaterials[1] = Manager<CharacterManager>.GetInstance().characterObject[Index].materials[bodyMat].beardMat;
                 beardRenderer.materials = beardMaterials;
             }
-            else     
+            else if (beardRenderer != null)
                 beardRenderer.material = Manager<CharacterManager>.GetInstance().characterObject[Index].materials[bodyMat].beardMat;
         }
 

@@ -19,6 +19,7 @@ public class CreateMatchSubPage : MonoBehaviour {
 			return;
 		//randomize
 		roomName.text = UserManager.GetInstance().UserName +"'s Room" + Random.Range(1000, 9999);
+		hasRandomizedName = true;
 	}
 
 	public void CreateMatch()

@@ -17,6 +17,11 @@ public class GameManager : Manager<GameManager>
 		UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
 	}
 
+	public void OnDisable()
+	{
+		UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
+	}
+
 	public void Begin()
 	{
 		if(isMultiplayer)

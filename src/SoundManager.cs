@@ -31,7 +31,7 @@ public class SoundManager : Manager<SoundManager> {
             return;
 
         SoundManager.Instance.AddSoundSource(_audio);
-        _audio.Play();
+        _audio.PlayOneShot(clip);
     }
 
     public static void PlayMusic(AudioSource _audio)

@@ -202,7 +202,7 @@ public class UserManager : Manager<UserManager> {
         }, error =>
         {
             Debug.Log(error.ErrorMessage);
-            initializer.loadedCurrency = false;
+            initializer.loadedStats = false;
             if (error.HttpCode == 0)
             {
                 AuthManager.GetInstance().LostConnection();
@@ -634,7 +634,10 @@ public class UserManager : Manager<UserManager> {
             }
             else
             {
-                
+                // Kept pending, so the next save sends them again.
+                dataToSave.Stats |= updateusrData.ContainsKey("UserStatData");
+                dataToSave.character |= updateusrData.ContainsKey("UserCharacterData");
+                dataToSave.weapon |= updateusrData.ContainsKey("UserWeaponData");
             }
         }
         );

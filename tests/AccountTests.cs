@@ -98,7 +98,10 @@ public class AccountTests
 	[Fact]
 	public void J3_Restart_QuickLogsInSavedUser()
 	{
-		World w = Registered("eve").Restart();
+		World first = Registered("eve");
+		// The saved user holds no password.
+		Assert.DoesNotContain("secret1", System.IO.File.ReadAllText(System.IO.Path.Combine(first.DataFolder, "playerprefs.json")));
+		World w = first.Restart();
 		w.Wait(3);
 		Assert.Contains("page MainPage", Commands.Screen());
 		Assert.Equal("eve", World.TextOf("UserNameText"));

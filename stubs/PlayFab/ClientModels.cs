@@ -6,6 +6,8 @@ namespace PlayFab.ClientModels
     public class LoginWithCustomIDRequest { public string CustomId; public bool CreateAccount; }
     public class LoginWithPlayFabRequest { public string Username; public string Password; public string TitleId; }
     public class LoginResult { public string PlayFabId; }
+    public class LinkCustomIDRequest { public string CustomId; }
+    public class LinkCustomIDResult { }
 
     public class RegisterPlayFabUserRequest { public string Username; public string DisplayName; public string Password; public string Email; }
     public class RegisterPlayFabUserResult { public string PlayFabId; }

@@ -89,7 +89,9 @@ namespace PlayFab
         public static LoginResult LoginWithCustomID(LoginWithCustomIDRequest r)
         {
             Store s = Load();
-            Account a = s.Accounts.Values.FirstOrDefault(x => x.CustomId == r.CustomId);
+            Account a = s.Accounts.Values.FirstOrDefault(x => x.CustomId != null && x.CustomId == r.CustomId);
+            if (a == null && !r.CreateAccount)
+                throw new Failure(400, "User not found");
             if (a == null)
             {
                 a = Create(s);
@@ -97,6 +99,15 @@ namespace PlayFab
                 Save(s);
             }
             return new LoginResult { PlayFabId = Begin(a) };
+        }
+
+        // An account holds one custom id; linking a new one replaces it.
+        public static LinkCustomIDResult LinkCustomID(LinkCustomIDRequest r)
+        {
+            Store s = Load();
+            Current(s).CustomId = r.CustomId;
+            Save(s);
+            return new LinkCustomIDResult();
         }
 
         static Account FindUser(Store s, string username)

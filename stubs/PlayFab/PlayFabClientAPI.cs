@@ -40,6 +40,9 @@ namespace PlayFab
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
             => Send(() => LocalServer.LoginWithCustomID(request), resultCallback, errorCallback);
 
+        public static void LinkCustomID(LinkCustomIDRequest request, Action<LinkCustomIDResult> resultCallback, Action<PlayFabError> errorCallback)
+            => Send(() => LocalServer.LinkCustomID(request), resultCallback, errorCallback);
+
         public static void LoginWithPlayFab(LoginWithPlayFabRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
             => Send(() => LocalServer.LoginWithPlayFab(request), resultCallback, errorCallback);
 

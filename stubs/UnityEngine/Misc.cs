@@ -171,6 +171,7 @@ namespace UnityEngine
 		public bool mute;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
+		public void PlayOneShot(AudioClip oneShot) { isPlaying = oneShot != null; }
 	}
 
 	public class Sprite : Object { }
