@@ -89,7 +89,6 @@ public static partial class Prefabs
 	{
 		return Made("Character_" + name, m =>
 		{
-			m.layer = PlayerLayer;
 			m.AddComponent<Animator>();
 			m.AddComponent<CharacterController>();
 			m.AddComponent<MotionController>();

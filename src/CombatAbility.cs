@@ -238,6 +238,7 @@ public class CombatAbility : Ability {
     protected override void AbilityDisabled()
     {
         currentEnemy = null;
+        transitioning = false;
         motionController.applyRootMotion(false);
         motionController.crossFade("Base State", 0.1f, anim_MotionLayer);
     }
@@ -252,6 +253,7 @@ public class CombatAbility : Ability {
         UpdateInput();
 
         // If the RayCast hit the some mask, it is entered in the if-statement.
+        transitioning = false;
         if (Physics.BoxCast(pos,scale, desiredVelocity.normalized, out ray,q, rayDistance, enemyMask))
         {
             // Transitioning is true only when the target changes. If the cast misses, the previous

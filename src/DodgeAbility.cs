@@ -51,6 +51,7 @@ public class DodgeAbility : Ability {
 
     protected override void AbilityDisabled()
     {
+        CancelInvoke("ExitDode");
         motionController.applyRootMotion(false);
     }
 

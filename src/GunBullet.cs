@@ -73,7 +73,7 @@ public class GunBullet : MonoBehaviour {
 
 		Debug.DrawRay (transform.position, transform.forward * 4, Color.green);
 		// Range is measured from the position recorded in setupBullet, not from the shooter.
-		if (Vector3.Distance (transform.position, startingPosition) > bulletRange) {
+		if (!isHit && Vector3.Distance (transform.position, startingPosition) > bulletRange) {
 			Debug.Log("Out of range");
 			CancelInvoke ("DestroyBullet");
 			DestroyBullet ();

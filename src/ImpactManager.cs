@@ -85,8 +85,11 @@ public class ImpactManager : Manager<ImpactManager>
 					Transform newDecal = PoolManager.Spawn(netImpactObjects[matID].decals[decalRand], position, decalRotate).transform;
 					Transform newHit = PoolManager.Spawn(netImpactObjects[matID].hitEffects[hitRand], position, normalRotation).transform;
 					AudioSource hitSound = newHit.GetComponent<AudioSource>();
-					hitSound.clip = netImpactObjects[matID].sound[soundRand];
-					SoundManager.PlaySound(hitSound);
+					if (netImpactObjects[matID].sound.Length > 0)
+					{
+						hitSound.clip = netImpactObjects[matID].sound[soundRand];
+						SoundManager.PlaySound(hitSound);
+					}
 				}
 			}
 		}
@@ -120,8 +123,11 @@ public class ImpactManager : Manager<ImpactManager>
 					Transform newDecal = PoolManager.Spawn(Manager<ImpactManager>.Instance.impactObjects[pMat].decals[decalRand], position, decalRotate).transform;
 					Transform newHit = PoolManager.Spawn(Manager<ImpactManager>.Instance.impactObjects[pMat].hitEffects[hitRand], position, normalRotation).transform;
 					AudioSource hitSound = newHit.GetComponent<AudioSource>();
-					hitSound.clip = Manager<ImpactManager>.Instance.impactObjects[pMat].sound[soundRand];
-					SoundManager.PlaySound(hitSound);
+					if (Manager<ImpactManager>.Instance.impactObjects[pMat].sound.Length > 0)
+					{
+						hitSound.clip = Manager<ImpactManager>.Instance.impactObjects[pMat].sound[soundRand];
+						SoundManager.PlaySound(hitSound);
+					}
 				}
 			}
 		}

@@ -200,7 +200,7 @@ public class LocomotiveAbility : Ability
             moveDirection = new Vector3(0, moveDirection.y, 0);
         }
 
-        // Cached for SetCrouch, which refuses to crouch while this is false.
+        // The grounded state of the last frame.
         grounded = isGrounded ();
 
         // Gravity and controller movement are skipped under root motion, which moves the body by
@@ -259,7 +259,7 @@ public class LocomotiveAbility : Ability
 
         desiredMovementDirection = move;
 
-        var relativeAim = transform.InverseTransformDirection(desiredMovementDirection);
+        var relativeAim = desiredMovementDirection;
         // Signed turn angle in radians from Atan2(x, z). FreeRotation scales it by rotationSpeed.
         m_TurnAmount = Mathf.Atan2(relativeAim.x, relativeAim.z);
 
@@ -457,7 +457,7 @@ public class LocomotiveAbility : Ability
 
         if (CF2Input.GetKeyUp(KeyCode.LeftShift))
         {
-            if (!isCrouching && moveDirection.magnitude > 1)
+            if (!isCrouching && new Vector3(moveDirection.x, 0, moveDirection.z).magnitude > 1)
             {
                 // Sprint toggles on Shift release and never while crouching. Turning it on drops
                 // aim and fire, and the return skips the dodge check for that frame.
@@ -626,7 +626,7 @@ public class LocomotiveAbility : Ability
 
     private void SetCrouch(bool newSate = false)
     {
-        if (!grounded)
+        if (!isGrounded())
             return;
 
         if (newSate)

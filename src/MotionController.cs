@@ -212,7 +212,7 @@ public class MotionController : MonoBehaviour {
     public void SetLayerWeight(int layer, float weight, float _dampTime = 0) {
         
         // A damp time of 0 sets the weight at once and cancels any running ramp. Otherwise the
-        // ramp in LayerMatch.Update raises the weight by _dampTime per second until it reaches 1.
+        // ramp in LayerMatch.Update moves the weight by _dampTime per second until it reaches weight.
         if (_dampTime == 0)
         {
             layerMatch.SetLayer(layer, weight);
@@ -233,6 +233,7 @@ public class MotionController : MonoBehaviour {
         private float dampTime;
         private int matchLayer;
         private float weight;
+        private float targetWeight;
         private Animator animator;
 
         public LayerMatch ( Animator anim)
@@ -250,6 +251,7 @@ public class MotionController : MonoBehaviour {
         public void MatchLayer(int layer, float weight, float smoothTime) {
             
             matchLayer = layer;
+            targetWeight = weight;
             dampTime = smoothTime;
             matchLayerWeight = true;
         }
@@ -265,13 +267,12 @@ public class MotionController : MonoBehaviour {
 
             weight = animator.GetLayerWeight(matchLayer);
             // dampTime is a rate in weight per second, not a duration. At 4, a layer goes from 0
-            // to full weight in 0.25 s, and the clamp ends the ramp at 1.
-            weight += Time.deltaTime * dampTime;
-            weight = Mathf.Clamp(weight, 0, 1f);
+            // to full weight in 0.25 s, and the clamp ends the ramp at the target weight.
+            weight = weight < targetWeight ? Mathf.Min(weight + Time.deltaTime * dampTime, targetWeight) : Mathf.Max(weight - Time.deltaTime * dampTime, targetWeight);
 
             animator.SetLayerWeight(matchLayer, weight);
 
-            if (weight >= 1f)
+            if (weight == targetWeight)
             {
                 matchLayerWeight = false;
             }

@@ -63,6 +63,8 @@ public class PlayerController : MonoBehaviour
 
     void Update () 
 	{
+		// Only the local player, once initialized, takes ability input.
+		if (!hasInit || isProxy) return;
 		// Only one ability can change per frame. The first pressed button that maps to a
 		// different, allowed ability wins.
 		for (int i = 0; i < inputEvents.Count; i++) 
@@ -96,7 +98,7 @@ public class PlayerController : MonoBehaviour
 		myTransform.localPosition = Vector3.zero;
 		myTransform.localRotation = Quaternion.identity;
 		myTransform.localScale = Vector3.one;
-		chara.layer = 10;
+		myTransform.gameObject.layer = 10;
 
 		//initialize character component 
         ShareInit();
@@ -132,7 +134,7 @@ public class PlayerController : MonoBehaviour
 		myTransform.localPosition = Vector3.zero;
 		myTransform.localRotation = Quaternion.identity;
 		myTransform.localScale = Vector3.one;
-		chara.layer = 10;
+		myTransform.gameObject.layer = 10;
 
         ShareInit();
 

@@ -81,23 +81,24 @@ public class PlayerInventory : MonoBehaviour {
 		//4. Get the secondary from Weapon Manager
 		AddItem(2, sWep);
 
-		GenerateProxyObject(false);
+		GenerateProxyObject(false, Manager<WeaponManager>.GetInstance().primaryWeapons.FindIndex(w => w.wepData.weaponID == pWep),
+			Manager<WeaponManager>.GetInstance().secondaryWeapons.FindIndex(w => w.wepData.weaponID == sWep));
 	}
 
 	public void Update () 
 	{
-		if(pController == null || isMine) return;
+		if(pController == null || !isMine) return;
 
 	 	if (!pController.characterController.isGrounded) return;
 
 		if(CF2Input.GetKeyDown(KeyCode.Alpha1))
 		{
-			SelectItem(NextItem(false));
+			OnSelectorChange(false);
 		}
 
 		if(CF2Input.GetKeyDown(KeyCode.Alpha2))
 		{
-			SelectItem(NextItem(true));
+			OnSelectorChange(true);
 		}
 	}
 

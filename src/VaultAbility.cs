@@ -402,8 +402,8 @@ public class VaultAbility : Ability
             }
         }
 
-        // Past the last motion, endTime is read against the last state's normalizedTime.
-        if (motionController.getBaseStateInfo().normalizedTime >= currentMecanim.endTime)
+        // Only once the last motion plays, endTime is read against the last state's normalizedTime.
+        if (animIndex >= currentMecanim.matchMotions.Count - 1 && motionController.getBaseStateInfo().normalizedTime >= currentMecanim.endTime)
         {
             playerController.SetAbility(PlayerController.AbilityType.Locomotive);
         }

@@ -43,6 +43,16 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void J13_PlayerSpawnedTurned_TurnsTowardsTheStickAsAnyOther()
+	{
+		World w = Match.Start();
+		// As if the spawn point faced the camera's right: the stick to the right asks for no turn.
+		Pc.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+		w.Do("axis Horizontal 1", "wait 0.5", "axis Horizontal 0");
+		Assert.InRange(Body.eulerAngles.y, 85f, 95f);
+	}
+
+	[Fact]
 	public void J13_LeftShiftReleasedWhileMoving_SprintsAtDefaultSpeed()
 	{
 		World w = Match.Start();
@@ -135,6 +145,20 @@ public class GameplayTests
 	}
 
 	[Fact]
+	public void J13_CrouchPressedInTheAir_CrouchesOnLanding_StandRestoresTheCamera()
+	{
+		World w = Match.Start();
+		LocomotiveAbility loco = World.Get<LocomotiveAbility>();
+		Vector3 stand = CameraOffset;
+		w.Do("axis Vertical 1", "wait 1.7", "axis Vertical 0", "key Crouch down", "key Crouch up", "wait 1");
+		Near(-2f, Body.position.y);
+		Assert.Equal(LocomotiveAbility.CharacterState.Crouch, loco.state);
+		Near(stand + loco.crouchOffset, CameraOffset);
+		w.Do("key Crouch down", "key Crouch up", "wait 1");
+		Near(stand, CameraOffset);
+	}
+
+	[Fact]
 	public void J14_SlideDragPastHalf_SwitchesToNextWeaponFromHolsterToHand_AmmoHud()
 	{
 		World w = Match.Start();
@@ -153,6 +177,21 @@ public class GameplayTests
 		Assert.Equal("Weapon_pistol(Clone)", inv.currentProxy.name);
 		Assert.Equal("LegHolster", rifle.transform.parent.name);
 		Assert.Equal("12", World.TextOf("CurrAmmo"));
+	}
+
+	[Fact]
+	public void J14_Alpha2AndAlpha1_SwitchWeaponsAsTheSlideDoes_AndTellTheOtherPlayers()
+	{
+		World w = Match.Start();
+		PlayerInventory inv = World.Get<PlayerInventory>();
+		int told = 0;
+		inv.ivenEvents.weaponChangeEvent += i => told++;
+		w.Do("key Alpha2 down", "key Alpha2 up", "wait 0.4");
+		Assert.Equal("Weapon_rifle(Clone)", inv.currentProxy.name);
+		Assert.Equal("30", World.TextOf("CurrAmmo"));
+		w.Do("key Alpha1 down", "key Alpha1 up", "wait 0.4");
+		Assert.Equal(0, inv.currIndex);
+		Assert.Equal(2, told);
 	}
 
 	[Fact]
@@ -199,6 +238,23 @@ public class GameplayTests
 		Assert.True(bullet.gameObject.activeSelf);
 		w.Do("wait 0.1");
 		Assert.True(decal.activeSelf);
+	}
+
+	[Fact]
+	public void J14_ImpactWithoutSounds_StillLeavesDecalAndHitEffect()
+	{
+		World w = Match.Start();
+		// The wall's impact entry as configured with no sounds.
+		var impacts = (System.Collections.IDictionary)typeof(ImpactManager).GetField("impactObjects", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ImpactManager.Instance);
+		object concrete = impacts["Concrete (Instance)"];
+		typeof(ImpactManager.ImpactInfo).GetField("sound").SetValue(concrete, new AudioClip[0]);
+		impacts["Concrete (Instance)"] = concrete;
+		Aimed(w);
+		w.Do("key Fire1 down", "wait 0", "key Fire1 up", "wait 0.2");
+		// The bullet went back to the pool at the hit, after its decal and hit effect.
+		Assert.Empty(Object.FindObjectsOfType<GunBullet>());
+		Assert.True(Commands.Find("BulletDecal(Clone)").activeSelf && Commands.Find("BulletHit(Clone)").activeSelf);
+		Assert.False(Commands.Find("BulletHit(Clone)").GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]

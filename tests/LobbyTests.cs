@@ -113,6 +113,8 @@ public class LobbyTests
 		CharacterObject model = cm.characterObject[chosen.modelIndex];
 		Assert.Equal(model.playerGO.name + "(Clone)", pc.myTransform.name);
 		Assert.Equal(pc.transformHolder, pc.myTransform.parent);
+		// The spawned model is on the player layer; the model asset is left as it was.
+		Assert.Equal((10, 0), (pc.myTransform.gameObject.layer, model.playerGO.layer));
 		Assert.Equal(model.materials[chosen.matIndex].bodyMat.name, pc.myTransform.GetComponent<CharacterInfo>().bodyRenderer.sharedMaterial.name);
 		Assert.Equal(4, pc.allAbilites.Count);
 		Assert.Equal(PlayerController.AbilityType.Locomotive, pc.currentAbilityType);

@@ -242,6 +242,16 @@ public class MatchTests
 	}
 
 	[Fact]
+	public void J18_ProxyTurnedBeforeAnyRotationArrives_KeepsItsYaw()
+	{
+		World w = Match.Start(1);
+		Transform body = Proxy(PhotonNetwork.AddRemotePlayer(), new Vector3(3f, 0f, 5f)).GetComponent<PlayerController>().myTransform;
+		body.localRotation = Quaternion.Euler(0f, 90f, 0f);
+		w.Wait(0.5f);
+		Assert.True(Quaternion.Angle(body.localRotation, Quaternion.Euler(0f, 90f, 0f)) < 1f);
+	}
+
+	[Fact]
 	public void J18_DisablePlayerThenRevive_RestoresTeamIndicatorAndHitboxes()
 	{
 		Match.Start(1);

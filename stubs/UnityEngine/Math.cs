@@ -217,12 +217,12 @@ namespace UnityEngine
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float LerpAngle(float a, float b, float t)
+        public static float DeltaAngle(float a, float b)
         {
             float d = (b - a) - MathF.Floor((b - a) / 360) * 360;
-            if (d > 180) d -= 360;
-            return a + d * Clamp01(t);
+            return d > 180 ? d - 360 : d;
         }
+        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
     }
 
     public static class Random
