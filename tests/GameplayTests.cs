@@ -361,6 +361,16 @@ public class GameplayTests
 		Assert.Equal(Type.Locomotive, Pc.currentAbilityType);
 		Assert.False(vault.abilityActive);
 		Assert.True(Pc.characterController.enabled);
+		// The IK layer the vault turned off comes back at its damp rate; a damped fade stops at the weight asked for.
+		int ik = (int)MotionController.ExtraLayers.IK;
+		Animator anim = Body.GetComponent<Animator>();
+		w.Wait(0.5f);
+		Near(1f, anim.GetLayerWeight(ik));
+		World.Get<MotionController>().SetLayerWeight(ik, 0.5f, 2f);
+		w.Wait(0.1f);
+		Near(0.8f, anim.GetLayerWeight(ik), 0.04f);
+		w.Wait(0.5f);
+		Near(0.5f, anim.GetLayerWeight(ik));
 	}
 
 	[Fact]

@@ -116,6 +116,8 @@ public class LobbyTests
 		// The spawned model is on the player layer; the model asset is left as it was.
 		Assert.Equal((10, 0), (pc.myTransform.gameObject.layer, model.playerGO.layer));
 		Assert.Equal(model.materials[chosen.matIndex].bodyMat.name, pc.myTransform.GetComponent<CharacterInfo>().bodyRenderer.sharedMaterial.name);
+		// A beard material asked for on a model without a beard renderer changes the body alone.
+		pc.myTransform.GetComponent<CharacterInfo>().SetSkin(chosen.modelIndex, chosen.matIndex, 0);
 		Assert.Equal(4, pc.allAbilites.Count);
 		Assert.Equal(PlayerController.AbilityType.Locomotive, pc.currentAbilityType);
 		Assert.Equal(new[] { "rifle", "pistol" }, pc.GetComponent<PlayerInventory>().pInventory.Skip(1).Select(i => i.ID));

@@ -155,6 +155,10 @@ public class MatchTests
 		Assert.Equal(2, inv.currIndex);
 		Assert.Equal(new[] { "Weapon_shotgun(Clone)", "Weapon_revolver(Clone)" }, pc.myTransform.GetComponentsInChildren<WeaponObject>(true).Select(o => o.name).OrderBy(n => n.Length));
 		Assert.Equal(("Weapon_revolver(Clone)", 30), (inv.currentProxy.name, inv.currentProxy.GetComponent<Gun>().gunData.weaponDamage));
+		// SetWeapon builds the weapons it is given by id as well.
+		inv.SetWeapon("shotgun", "pistol");
+		Engine.Step();
+		Assert.Equal(new[] { "Weapon_pistol(Clone)", "Weapon_shotgun(Clone)" }, pc.myTransform.GetComponentsInChildren<WeaponObject>(true).Select(o => o.name).OrderBy(n => n));
 		Animator a = AnimatorOf(proxy);
 		Assert.True(a.GetBool("Crouch") && a.GetBool("Aiming"));
 		Assert.True(InState(a, 0, "CrouchAim"));

@@ -183,5 +183,9 @@ public class MenuPageTests
 		Assert.Equal(2, World.Get<SettingPage>().camEffect.value);
 		w.Do("click SoundButton");
 		Assert.Equal(("OFF", "OFF"), (World.TextOf("SoundButton"), World.TextOf("MusicButton")));
+		// A one-shot plays the clip it is given, on a source muted as sound is now.
+		AudioSource source = new GameObject("OneShot").AddComponent<AudioSource>();
+		SoundManager.PlayOneShot(source, new AudioClip());
+		Assert.True(source.isPlaying && source.mute);
 	}
 }
