@@ -252,8 +252,8 @@ public class CombatAbility : Ability {
 
         UpdateInput();
 
-        // If the RayCast hit the some mask, it is entered in the if-statement.
         transitioning = false;
+        // If the RayCast hit the some mask, it is entered in the if-statement.
         if (Physics.BoxCast(pos,scale, desiredVelocity.normalized, out ray,q, rayDistance, enemyMask))
         {
             // Transitioning is true only when the target changes. If the cast misses, the previous
