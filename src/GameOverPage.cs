@@ -17,11 +17,11 @@ public class GameOverPage : Page
 		winnerGO[0].SetActive(isWinner);
 		winnerGO[2].SetActive(!isWinner && !isDraw);
 		winnerGO[1].SetActive(isDraw);
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 	
 	public override void Close ()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

@@ -19,7 +19,7 @@ public class HomePage : Page
 		AuthManager.GetInstance().onLoaded += OnLoaded;
 		AuthManager.GetInstance().onLoginFail += OnFail;
 		AuthManager.GetInstance().onRegisterFail += OnFail;
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 
 		// UserName is null until a user has loaded in this run, so after a log out the page waits
 		// for the next user instead of logging the saved one back in.
@@ -32,7 +32,7 @@ public class HomePage : Page
 	public override void Close ()
 	{
 		Unsubscribe();
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	//unsub

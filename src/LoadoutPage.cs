@@ -57,7 +57,7 @@ public class LoadoutPage : Page {
 	{
 		currTab = TabType.NULL;
 		
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 		currTab = TabType.PrimaryWeapon;
 		objIndex = WeaponManager.GetInstance().selectedIndex.primarySelection;
 		LoadNext();
@@ -80,7 +80,7 @@ public class LoadoutPage : Page {
 		}
 		UserManager.onUpdateCurrency -= UpdateCurrency;
 		
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 

@@ -20,13 +20,13 @@ public class MainPage : Page {
 
 
 		UserManager.onUpdateCurrency += UpdateCurrency;
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 	
 	public override void Close ()
 	{
 		UserManager.onUpdateCurrency -= UpdateCurrency;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 	
 	void QuickCurrencyUpdate()

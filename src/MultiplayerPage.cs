@@ -26,7 +26,7 @@ public class MultiplayerPage : Page
 		//random name
 		matchSubpage.RandomizeRoomName();
 
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 	
 	public override void Close ()
@@ -34,7 +34,7 @@ public class MultiplayerPage : Page
 		PhotonNetworkManager.messageEvent -= OnPageEvent;
 		allSubPages[currentSubPage].SetActive(false);
 		currentSubPage = -1;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public override void OnPageEvent (int eventType)

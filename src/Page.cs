@@ -9,7 +9,7 @@ public class Page : MonoBehaviour
 {
 	public void HardClose()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public virtual void Initialize()
@@ -18,12 +18,12 @@ public class Page : MonoBehaviour
 
 	public virtual void Open (int index = 0)
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 
 	public virtual void Close ()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public virtual void OnPageEvent (int eventType)

@@ -44,12 +44,12 @@ public class SettingPage : Page
 		sensitivityText.text = sensitivitySlider.value.ToString();
 
 		camEffect.value = UserManager.GetInstance().getCameraEffect();
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 	
 	public override void Close ()
 	{
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	void setText(Text iText, bool isON)

@@ -16,14 +16,14 @@ public class StorePage : Page
 		UserManager.onUpdateCurrency += UpdateCurrency;
 		UserManager.onUpdateCurrencyFail += FailUpdateCurrency;
 		
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 	
 	public override void Close ()
 	{
 		UserManager.onUpdateCurrency -= UpdateCurrency;
 		UserManager.onUpdateCurrencyFail -= FailUpdateCurrency;
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 	
 	void UpdateCurrency(string currency, bool increase)
