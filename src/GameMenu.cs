@@ -8,10 +8,7 @@ public class PageMenu{
 
 	public override string ToString ()
 	{
-		var result = pageType.ToString ();
-		
-		
-		return result;
+		return pageType.ToString ();
 	}
 }
 

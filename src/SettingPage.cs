@@ -25,14 +25,14 @@ public class SettingPage : Page
 
 	public void SetSensitivity()
 	{
-		float _sense = UserManager.GetInstance().SetSensitivity(sensitivitySlider.value);
+		UserManager.GetInstance().SetSensitivity(sensitivitySlider.value);
 		// The label shows the value read back from UserManager, not the raw slider value.
 		sensitivityText.text = UserManager.GetInstance().getCameraSensitivity().ToString();
 	}
 
 	public void SetCameraEffect()
 	{
-		int _val = UserManager.GetInstance().SetCameraEffect(camEffect.value);
+		UserManager.GetInstance().SetCameraEffect(camEffect.value);
 	}
 
 	public override void Open (int index = 0)

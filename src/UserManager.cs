@@ -530,8 +530,7 @@ public class UserManager : Manager<UserManager> {
     {
         if (PlayerPrefs.HasKey("SETTINGS"))
         {
-            UserSetting userSettings = JsonUtility.FromJson<UserSetting>(PlayerPrefs.GetString("SETTINGS"));
-            this.userSettings = userSettings;
+            userSettings = JsonUtility.FromJson<UserSetting>(PlayerPrefs.GetString("SETTINGS"));
         } else
         {
             userSettings = new UserSetting();
@@ -687,9 +686,7 @@ public class UserManager : Manager<UserManager> {
 
         var updateusrData = new Dictionary<string, string>();
 
-        string key = "UserStatData";
-        string value = sttJsonData;
-        updateusrData.Add(key, value);
+        updateusrData.Add("UserStatData", sttJsonData);
         updateusrData.Add("UserCharacterData", charJsonData);
         updateusrData.Add("UserWeaponData", wepJsonData);
 

@@ -215,8 +215,7 @@ public class WeaponManager : Manager<WeaponManager> {
             selectedWeapons = selectedWeapons
         };
 
-        string jsonData = JsonUtility.ToJson(savedWeaponData);
-        return jsonData;
+        return JsonUtility.ToJson(savedWeaponData);
     }
 
     public void LoadSaveData(WeaponSaveData weaponSaveData)
@@ -272,7 +271,6 @@ public class WeaponManager : Manager<WeaponManager> {
     public string getSaveData()
     {
         List<WeaponData> weaponData = new List<WeaponData>();
-        WeaponSelection weaponSelection = selectedWeapons;
         for (int i = 0; i < primaryWeapons.Count; i++)
         {
             weaponData.Add(primaryWeapons[i].wepData);
@@ -288,8 +286,7 @@ public class WeaponManager : Manager<WeaponManager> {
             selectedWeapons = selectedWeapons
         };
 
-        string jsonData = JsonUtility.ToJson(savedWeaponData);
-        return jsonData;
+        return JsonUtility.ToJson(savedWeaponData);
     }
 
     //Clears data of weapons (Unlocked back to false)
