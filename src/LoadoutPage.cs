@@ -198,7 +198,7 @@ public class LoadoutPage : Page {
 				string _id = WeaponManager.GetInstance().primaryWeapons[objIndex].wepData.weaponID;
 				WeaponInfo winf = WeaponManager.GetInstance().primaryWeapons[objIndex];
 
-				currLoaded = Instantiate(loaded) as GameObject;
+				currLoaded = Instantiate(loaded);
 				// The weapon prefab is shown at 25000 scale, turned 90 degrees on Y. The scale is
 				// applied after parenting, so it is relative to holder.
 				scl = Vector3.one * 25000f;
@@ -220,7 +220,7 @@ public class LoadoutPage : Page {
 				weaponName.text = WeaponManager.GetInstance().secondaryWeapons[objIndex].WeaponName;
 				string _id1 = WeaponManager.GetInstance().secondaryWeapons[objIndex].wepData.weaponID;
 				WeaponInfo winf1 = WeaponManager.GetInstance().secondaryWeapons[objIndex];
-				currLoaded = Instantiate(loaded1) as GameObject;
+				currLoaded = Instantiate(loaded1);
 				scl = Vector3.one * 25000f;
 			
 				currLoaded.transform.localEulerAngles = new Vector3(0f,90f,0f);
