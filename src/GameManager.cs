@@ -34,17 +34,17 @@ public class GameManager : Manager<GameManager>
 	bool isInit = false;
 	void OnSceneLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
 	{
-		if (scene.buildIndex == 2) 
+		if (scene.buildIndex == (int)LevelManager.Levels.MainMenu) 
 		{
 			if (!isInit)
 			{
 				Advertisement.Initialize("YOUR_ADS_GAME_ID");
 				isInit = true;
-				Manager<MainMenu>.GetInstance().OpenPage(MainMenu.Pages.HomePage);
+				MainMenu.GetInstance().OpenPage(MainMenu.Pages.HomePage);
 			}
 			else
 			{
-				Manager<AuthManager>.GetInstance().ReloadData();
+				AuthManager.GetInstance().ReloadData();
 			}
 		}
 	}
