@@ -82,7 +82,7 @@ public class StorePage : Page
 		/// Returns the pack's coin amount, for the confirmation text. An index outside 0–5 gives
 		/// -1.
 		/// </summary>
-		public static int getCost(int index)
+		public static int getCoinAmount(int index)
 		{
 			int _coinAmount;
 			switch(index)
@@ -135,7 +135,7 @@ public class StorePage : Page
 	{
 		// Set true only when the trade goes through. It stays false for an unknown index or too
 		// few gems.
-		bool failBuy = false;
+		bool bought = false;
 		switch(coinIndex)
 		{
 			case 0:
@@ -146,7 +146,7 @@ public class StorePage : Page
 					// popup up until the coin update arrives.
 					UserManager.GetInstance().removeVirtualCurrency("GM", CoinBuyType.coin0.gemCost);
 					UserManager.GetInstance().addVirtualCurrency("CO", CoinBuyType.coin0.coinAmount);
-					failBuy = true;
+					bought = true;
 				}
 				break;
 			case 1:
@@ -155,7 +155,7 @@ public class StorePage : Page
 					MainMenu.GetInstance().ShowPopUp("Getting Coins...", true);
 					UserManager.GetInstance().removeVirtualCurrency("GM", CoinBuyType.coin1.gemCost);
 					UserManager.GetInstance().addVirtualCurrency("CO", CoinBuyType.coin1.coinAmount);
-					failBuy = true;
+					bought = true;
 				}
 				break;
 			case 2:
@@ -164,7 +164,7 @@ public class StorePage : Page
 					MainMenu.GetInstance().ShowPopUp("Getting Coins...", true);
 					UserManager.GetInstance().removeVirtualCurrency("GM", CoinBuyType.coin2.gemCost);
 					UserManager.GetInstance().addVirtualCurrency("CO", CoinBuyType.coin2.coinAmount);
-					failBuy = true;
+					bought = true;
 				}
 				break;
 			case 3:
@@ -173,7 +173,7 @@ public class StorePage : Page
 					MainMenu.GetInstance().ShowPopUp("Getting Coins...", true);
 					UserManager.GetInstance().removeVirtualCurrency("GM", CoinBuyType.coin3.gemCost);
 					UserManager.GetInstance().addVirtualCurrency("CO", CoinBuyType.coin3.coinAmount);
-					failBuy = true;
+					bought = true;
 				}
 				break;
 			case 4:
@@ -182,7 +182,7 @@ public class StorePage : Page
 					MainMenu.GetInstance().ShowPopUp("Getting Coins...", true);
 					UserManager.GetInstance().removeVirtualCurrency("GM", CoinBuyType.coin4.gemCost);
 					UserManager.GetInstance().addVirtualCurrency("CO", CoinBuyType.coin4.coinAmount);
-					failBuy = true;
+					bought = true;
 				}
 				break;
 			case 5:
@@ -191,13 +191,13 @@ public class StorePage : Page
 					MainMenu.GetInstance().ShowPopUp("Getting Coins...", true);
 					UserManager.GetInstance().removeVirtualCurrency("GM", CoinBuyType.coin5.gemCost);
 					UserManager.GetInstance().addVirtualCurrency("CO", CoinBuyType.coin5.coinAmount);
-					failBuy = true;
+					bought = true;
 				}
 				break;
 		}
 		
 		//not enough gem
-		if(!failBuy)
+		if(!bought)
 		{
 			MainMenu.GetInstance().OpenPopUp("Not enough gem");		
 		}
@@ -214,10 +214,10 @@ public class StorePage : Page
 		}
 		else
 		{
-			coinIndex = buyType;;
-			int _cost = CoinBuyType.getCost(buyType);
+			coinIndex = buyType;
+			int _coinAmount = CoinBuyType.getCoinAmount(buyType);
 			//show buy
-			MainMenu.GetInstance().OpenPopUp("Buy " + _cost + " coin?", BuyCoin, null);
+			MainMenu.GetInstance().OpenPopUp("Buy " + _coinAmount + " coin?", BuyCoin, null);
 		}
 	}
 
