@@ -93,7 +93,7 @@ public class PlayerController : MonoBehaviour
 		skinIndex  = Manager<CharacterManager>.GetInstance().allCharacters[selectIndex].matIndex;
 		beardIndex = -1;
 		GameObject chara = Manager<CharacterManager>.GetInstance().characterObject[ModelIndex].playerGO;
-		myTransform = ((GameObject)Instantiate (chara)).transform;
+		myTransform = Instantiate (chara).transform;
 		myTransform.parent = transformHolder;
 		myTransform.localPosition = Vector3.zero;
 		myTransform.localRotation = Quaternion.identity;
@@ -128,7 +128,7 @@ public class PlayerController : MonoBehaviour
 		beardIndex = -1;
 
 		GameObject chara = Manager<CharacterManager>.GetInstance().characterObject[ModelIndex].playerGO;
-		myTransform = ((GameObject)Instantiate (chara)).transform;
+		myTransform = Instantiate (chara).transform;
 
         myTransform.parent = transformHolder;
 		myTransform.localPosition = Vector3.zero;

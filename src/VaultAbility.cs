@@ -144,7 +144,7 @@ public class VaultAbility : Ability
         Quaternion orientation = myTransform.rotation;
 
         RaycastHit hit;
-        if (Physics.BoxCast(point, halfExtent, fwd, out hit, orientation, rayDistance, (int)VatableLayer))
+        if (Physics.BoxCast(point, halfExtent, fwd, out hit, orientation, rayDistance, VatableLayer))
         {
 
             distanceToLedge = hit.distance;
