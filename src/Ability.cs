@@ -80,10 +80,8 @@ public class Ability : MonoBehaviour {
     
     public void SetActive (bool value) {
         
-        bool back = true;
-        
         // we turn OFF the ability
-        if( value == !back ) {
+        if( !value ) {
             
             // If it's active and we turn it off
             if( abilityActive )
@@ -94,7 +92,7 @@ public class Ability : MonoBehaviour {
             active = value;
         }
         // we turn ON the ability 
-        else if ( value == back ) {
+        else if ( value ) {
             
             // active is set before AbilityEnabled, so that hook sees it as active. The hook runs
             // again even if the ability was already on.

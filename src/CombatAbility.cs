@@ -192,8 +192,7 @@ public class CombatAbility : Ability {
     private void Attack()
     {
         if (triggerSensor.GetDetectedCount() > 0){
-            List<ZombieAI> zombs = new List<ZombieAI>();
-            zombs = triggerSensor.GetDetectedComponent<ZombieAI>();
+            List<ZombieAI> zombs = triggerSensor.GetDetectedComponent<ZombieAI>();
             for(int i = 0; i < zombs.Count; i++) zombs[i].Hit(myTransform.forward, 0);
         }
         attack = true;
@@ -247,7 +246,6 @@ public class CombatAbility : Ability {
     {
         var pos = myTransform.position + myTransform.rotation * boxOffset;
         var scale = boxScale;
-        var forw = myTransform.forward;
         var q = myTransform.rotation;
 
         UpdateInput();
@@ -266,11 +264,8 @@ public class CombatAbility : Ability {
 
     private void UpdateInput()
     {
-        var magnitude = new Vector2(ControlFreak2.CF2Input.GetAxis("Horizontal"), ControlFreak2.CF2Input.GetAxis("Vertical")).sqrMagnitude;
         {
-            Vector3 moveVec = Vector3.zero;
-
-            moveVec = new Vector3(ControlFreak2.CF2Input.GetAxis("Horizontal"), ControlFreak2.CF2Input.GetAxis("Vertical"), 0);
+            Vector3 moveVec = new Vector3(ControlFreak2.CF2Input.GetAxis("Horizontal"), ControlFreak2.CF2Input.GetAxis("Vertical"), 0);
 
             if (moveVec.magnitude > 1)
                 moveVec = moveVec.normalized;

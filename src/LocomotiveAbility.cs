@@ -227,13 +227,8 @@ public class LocomotiveAbility : Ability
 
     private void UpdateInput()
     {
-        var direction = new Vector2(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical")); // forward and backward 
-
-        var inPutLevel = direction.sqrMagnitude;
-
         //Calculate Movement Vector
-        var move = Vector3.zero;
-        move = new Vector3(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical"), 0);
+        var move = new Vector3(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical"), 0);
 
         // Input is clamped to length 1, then squared, so half stick (0.5) drives at 0.25 for finer
         // control at low deflection. Zero input stays zero.
@@ -259,9 +254,8 @@ public class LocomotiveAbility : Ability
 
         desiredMovementDirection = move;
 
-        var relativeAim = desiredMovementDirection;
         // Signed turn angle in radians from Atan2(x, z). FreeRotation scales it by rotationSpeed.
-        m_TurnAmount = Mathf.Atan2(relativeAim.x, relativeAim.z);
+        m_TurnAmount = Mathf.Atan2(desiredMovementDirection.x, desiredMovementDirection.z);
 
 
         ButtonHandler();
