@@ -296,7 +296,7 @@ public class LocomotiveAbility : Ability
             fallStartLevel = myTransform.position.y;
             if (!jumping)
             {
-                motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.1f, 1);
+                motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.1f, anim_MotionLayer);
             }
         }
     }
@@ -313,7 +313,7 @@ public class LocomotiveAbility : Ability
             moveInputPressed = false;
             nextFireTime = Time.time + .2f;
             motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.land), 0.1f, 0);
-            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.land), 0.1f, 1);
+            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.land), 0.1f, anim_MotionLayer);
         }
     }
 
@@ -558,7 +558,7 @@ public class LocomotiveAbility : Ability
         // Invoke resolves by method name, so renaming EndDodge breaks the callback silently.
         Invoke("EndDodge", dTime);
 
-        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(),0.2f, 1, 0f);
+        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(),0.2f, anim_MotionLayer, 0f);
         motionController.applyRootMotion(true);
     }
 
@@ -770,7 +770,7 @@ public class LocomotiveAbility : Ability
             // Root motion is off while airborne so MovementCrontrol applies gravity.
             motionController.applyRootMotion(false);
             fallStartLevel = myTransform.position.y;
-            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.35f, 1, 0.3f);
+            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.35f, anim_MotionLayer, 0.3f);
         }
 
         cameraRig.Aim(_isAiming);
