@@ -8,18 +8,18 @@ public class DodgeAbility : Ability {
     public float dodgeTime = 1.0f;
 
 
-    LocomotiveAbility ab;
+    LocomotiveAbility locomotive;
     
 
     protected override void AbilityEnabled()
     {
-        if (ab == null)
+        if (locomotive == null)
         {
-            ab = playerController.GetAbility(PlayerController.AbilityType.Locomotive) as LocomotiveAbility;
+            locomotive = playerController.GetAbility(PlayerController.AbilityType.Locomotive) as LocomotiveAbility;
         }
 
         // Sprinting shortens the roll: 0.9 s instead of 1.0 s with the defaults.
-        dTime = ab.isSprint ? sprintDodgeTime : dodgeTime;
+        dTime = locomotive.isSprint ? sprintDodgeTime : dodgeTime;
 
         // Invoke finds the method by name, so this string must match ExitDode exactly.
         Invoke("ExitDode", dTime);

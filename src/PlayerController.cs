@@ -41,7 +41,7 @@ public class PlayerController : MonoBehaviour
 
     [HideInInspector]
     public MotionController motionController;
-    private PlayerInventory pIinventory;
+    private PlayerInventory playerInventory;
     private NetworkPlayer netPlayer;
     private DamageReceiver damageReceiver;
     private CharacterInfo characterInfo;
@@ -140,7 +140,7 @@ public class PlayerController : MonoBehaviour
 
         // netPlayer.myTeam has already been set by InitializeRemote before this runs.
         _teamIndicator.Init((MatchNetworkManager.GetInstance().OwnerPlayersTeam == netPlayer.myTeam), myTransform);
-        pIinventory.InitializeInventory(motionController, this);
+        playerInventory.InitializeInventory(motionController, this);
         damageReceiver.MasterInit(myTransform);
         hitboxController.InitializePlayerHitbox(true, this, damageReceiver, netPlayer);
         isProxy = true;
@@ -156,11 +156,11 @@ public class PlayerController : MonoBehaviour
         characterController = myTransform.GetComponent<CharacterController>();
         motionController = myTransform.GetComponent<MotionController>();
         motionController.Initialize(this);
-        pIinventory = GetComponent<PlayerInventory>();
+        playerInventory = GetComponent<PlayerInventory>();
         netPlayer = GetComponent<NetworkPlayer>();
         damageReceiver = GetComponent<DamageReceiver>();
         damageReceiver.Initialize(100);
-        pIinventory.InitializeInventory(motionController, this);
+        playerInventory.InitializeInventory(motionController, this);
         damageReceiver.MasterInit(myTransform);
         camRig = CameraRig.GetInstance();
 		// The list is rebuilt on every initialization.
@@ -178,7 +178,7 @@ public class PlayerController : MonoBehaviour
                 allAbilites.Insert(2, ability);
             else if (ability.GetType() == typeof(DeathAbility))
                 allAbilites.Insert(3, ability);
-			ability.Initialize(this, motionController, pIinventory);
+			ability.Initialize(this, motionController, playerInventory);
 
 		}
         camRig = CameraRig.GetInstance();
@@ -283,7 +283,7 @@ public class PlayerController : MonoBehaviour
     /// <param name="dead"></param>
     public void Disable(bool dead = false)
     {
-        pIinventory.DisableInven(true);
+        playerInventory.DisableInven(true);
         // Death switches to the Dead ability. Locomotion is reset either way.
         if (dead) SetAbility(AbilityType.Dead);
         getAbility(AbilityType.Locomotive).ResetAbility(!isProxy);
@@ -294,7 +294,7 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void Revive()
     {
-        pIinventory.DisableInven(false);
+        playerInventory.DisableInven(false);
         SetAbility(AbilityType.Locomotive);
     }
 
