@@ -227,13 +227,8 @@ public class LocomotiveAbility : Ability
 
     private void UpdateInput()
     {
-        var direction = new Vector2(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical")); // forward and backward 
-
-        var inPutLevel = direction.sqrMagnitude;
-
         //Calculate Movement Vector
-        var move = Vector3.zero;
-        move = new Vector3(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical"), 0);
+        var move = new Vector3(CF2Input.GetAxis("Horizontal"), CF2Input.GetAxis("Vertical"), 0);
 
         // Input is clamped to length 1, then squared, so half stick (0.5) drives at 0.25 for finer
         // control at low deflection. Zero input stays zero.
@@ -259,9 +254,8 @@ public class LocomotiveAbility : Ability
 
         desiredMovementDirection = move;
 
-        var relativeAim = desiredMovementDirection;
         // Signed turn angle in radians from Atan2(x, z). FreeRotation scales it by rotationSpeed.
-        m_TurnAmount = Mathf.Atan2(relativeAim.x, relativeAim.z);
+        m_TurnAmount = Mathf.Atan2(desiredMovementDirection.x, desiredMovementDirection.z);
 
 
         ButtonHandler();
@@ -302,7 +296,7 @@ public class LocomotiveAbility : Ability
             fallStartLevel = myTransform.position.y;
             if (!jumping)
             {
-                motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.1f, 1);
+                motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.1f, anim_MotionLayer);
             }
         }
     }
@@ -319,7 +313,7 @@ public class LocomotiveAbility : Ability
             moveInputPressed = false;
             nextFireTime = Time.time + .2f;
             motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.land), 0.1f, 0);
-            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.land), 0.1f, 1);
+            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.land), 0.1f, anim_MotionLayer);
         }
     }
 
@@ -564,7 +558,7 @@ public class LocomotiveAbility : Ability
         // Invoke resolves by method name, so renaming EndDodge breaks the callback silently.
         Invoke("EndDodge", dTime);
 
-        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(),0.2f, 1, 0f);
+        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(),0.2f, anim_MotionLayer, 0f);
         motionController.applyRootMotion(true);
     }
 
@@ -776,7 +770,7 @@ public class LocomotiveAbility : Ability
             // Root motion is off while airborne so MovementCrontrol applies gravity.
             motionController.applyRootMotion(false);
             fallStartLevel = myTransform.position.y;
-            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.35f, 1, 0.3f);
+            motionController.crossFade(mecHash.getAirState(MecanimHashHandler.AirState.fall), 0.35f, anim_MotionLayer, 0.3f);
         }
 
         cameraRig.Aim(_isAiming);
