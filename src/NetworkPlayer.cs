@@ -300,7 +300,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
     public void Revive(Vector3 position)
     {
-		byte code = 22;
+		byte code = (byte)PlayerNetworkEvents.Revive;
 		if(isDisabled)
 		{
 			isDisabled = false;
@@ -323,7 +323,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
     public void OnDamage(float amount)
     {
-		byte code = 20;
+		byte code = (byte)PlayerNetworkEvents.OnDamage;
 		// The byte cast drops the fraction, so 12.5 is sent as 12. Receivers only log the value.
 		byte[] content = new byte[1]{(byte)amount};
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
@@ -331,7 +331,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
 	public void OnDeath(int deadOrAlive)
 	{
-		byte code = 21;
+		byte code = (byte)PlayerNetworkEvents.OnDead;
 
 		_isDead = true;
 		playerController.Disable (true);
@@ -343,7 +343,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
 	void AimEvent(int var)
 	{
-		byte code = 13;
+		byte code = (byte)PlayerNetworkEvents.AimEvent;
 		// Any nonzero value means aiming.
 		bool content = var == 0 ? false : true;
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
@@ -357,7 +357,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 	
 	void StateEvent(int var)
 	{
-		byte code = 10;
+		byte code = (byte)PlayerNetworkEvents.StateChange;
 		// The state value is sent as a single byte.
 		byte[] content = new byte[1] {(byte)var};
 		myPhotonView.RPC ("OnEvent", PhotonTargets.Others, code, content);
@@ -369,21 +369,21 @@ public class NetworkPlayer : Photon.PunBehaviour
 	
 	void DodgeEvent(int var)
 	{
-		byte code = 12;
+		byte code = (byte)PlayerNetworkEvents.DodgeEvent;
 		byte[] content = new byte[1] {(byte)var};
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
 	}
 	
 	void StopEvent(int var)
 	{
-		byte code = 17;
+		byte code = (byte)PlayerNetworkEvents.StopEvent;
 		byte[] content = new byte[1] {(byte)var};
 		
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
 	}
 
 	void SwitchEvent (int currentWeapon){
-		byte code = 19;
+		byte code = (byte)PlayerNetworkEvents.WeaponSwitchEvent;
 		byte[] content = new byte[1] {(byte)currentWeapon};
 
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
@@ -391,13 +391,13 @@ public class NetworkPlayer : Photon.PunBehaviour
 	
 	void FireEvent(int var)
 	{
-		byte code = 16;
+		byte code = (byte)PlayerNetworkEvents.FireEvent;
 		myPhotonView.RPC ("OnEvent", PhotonTargets.Others, code, null);
 	}
 	
 	void ReloadEvent(int var)
 	{
-		byte code = 18;
+		byte code = (byte)PlayerNetworkEvents.ReloadEvent;
 		myPhotonView.RPC ("OnEvent", PhotonTargets.Others, code, null);
 	}
 	
