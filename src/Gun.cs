@@ -116,7 +116,7 @@ public class Gun : MonoBehaviour {
 			// The probe starts 0.75 behind the muzzle and reaches 0.2 past it. A hit there means
 			// the barrel is against a surface: an impact effect is shown and no bullet spawns.
 			if (Physics.Raycast (shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward,
-			                   out hit, checkLenght, (int)ImpactManager.Instance.bulletLayerMask)) {
+			                   out hit, checkLenght, ImpactManager.Instance.bulletLayerMask)) {
 				LocalHit (hit);
 				
 				Debug.DrawRay (shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward * checkLenght, Color.green, 1f);
@@ -133,7 +133,7 @@ public class Gun : MonoBehaviour {
 
 				Transform tempTransform = null;
 
-				if(Physics.Raycast(ray, out hit, 40f, (int)ImpactManager.Instance.bulletLayerMask)){
+				if(Physics.Raycast(ray, out hit, 40f, ImpactManager.Instance.bulletLayerMask)){
 					direction = (hit.point - shootPoint.position).normalized;
 				}else{
 					tempTransform = CameraRig.GetInstance().getFarAimTarget();

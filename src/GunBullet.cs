@@ -42,7 +42,7 @@ public class GunBullet : MonoBehaviour {
 			// bullet cannot pass through thin colliders between steps.
 			if (Physics.Raycast (transform.position, transform.forward, out hit, 
 			                     (speed * transform.forward).magnitude * Time.deltaTime,
-			                     (int)ImpactManager.Instance.bulletLayerMask)) {
+			                     ImpactManager.Instance.bulletLayerMask)) {
 				isHit = true;
 				
 				transform.position = hit.point;

@@ -474,7 +474,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 			case PlayerNetworkEvents.OnDamage:
 				byte[] dam = content as byte[];
 				if (dam == null || dam.Length == 0) break;
-				Debug.Log ("Damage: "+(int)dam[0]);
+				Debug.Log ("Damage: "+dam[0]);
 				break;
 			case PlayerNetworkEvents.OnDead:
 				_isDead = true;

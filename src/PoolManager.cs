@@ -39,7 +39,7 @@ public class PoolManager : Manager<PoolManager>
 		}
 		else
 		{
-			GameObject newObject = Instantiate(spawnObject) as GameObject;
+			GameObject newObject = Instantiate(spawnObject);
 			returnPool = newObject;
 		}
 
