@@ -162,7 +162,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 	{
 		// An unknown model index leaves hasInitProxy false, so this proxy ignores all later events
 		// and updates.
-		if (charIndex >= System.Linq.Enumerable.Count(Manager<CharacterManager>.GetInstance().characterObject))
+		if (charIndex >= Manager<CharacterManager>.GetInstance().characterObject.Count)
 			return;
 
 		// This creates the model. The motion controller, locomotive ability and transform exist
