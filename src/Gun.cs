@@ -89,9 +89,7 @@ public class Gun : MonoBehaviour {
 	}
 
 	public virtual bool Fire(){
-		bool returnFire = false;
-		
-		return returnFire;
+		return false;
 	}
 	
 	public void proxyFire(){

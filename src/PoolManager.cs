@@ -39,8 +39,7 @@ public class PoolManager : Manager<PoolManager>
 		}
 		else
 		{
-			GameObject newObject = Instantiate(spawnObject);
-			returnPool = newObject;
+			returnPool = Instantiate(spawnObject);
 		}
 
 		returnPool.transform.position = position;

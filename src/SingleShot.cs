@@ -3,10 +3,7 @@ using UnityEngine;
 public class SingleShot : Gun {
 
 	public override bool Fire(){
-		bool returnFire = false;
-		returnFire = PumpShot ();
-		
-		return returnFire;
+		return PumpShot ();
 	}
 
 	private void FireBullet(){

@@ -93,9 +93,7 @@ public class WeaponObject : MonoBehaviour {
 	}
 
 	public virtual bool Use(){
-		bool fired = FireWeapon ();
-
-		return fired;
+		return FireWeapon ();
 	}
 
 	public void ProxyReload(){
