@@ -129,14 +129,14 @@ public class Gun : MonoBehaviour {
 
 				Vector3 direction = Vector3.zero;
 
-				Transform tempTransform = null;
+				Transform farAimTarget = null;
 
 				if(Physics.Raycast(ray, out hit, 40f, ImpactManager.Instance.bulletLayerMask)){
 					direction = (hit.point - shootPoint.position).normalized;
 				}else{
-					tempTransform = CameraRig.GetInstance().getFarAimTarget();
-					Vector3 newOffsetLoc = tempTransform.localPosition + dirOffset;
-					direction = (tempTransform.TransformPoint(newOffsetLoc) - shootPoint.position).normalized;
+					farAimTarget = CameraRig.GetInstance().getFarAimTarget();
+					Vector3 newOffsetLoc = farAimTarget.localPosition + dirOffset;
+					direction = (farAimTarget.TransformPoint(newOffsetLoc) - shootPoint.position).normalized;
 				}
 
 				Quaternion shootRot = Quaternion.LookRotation(direction);

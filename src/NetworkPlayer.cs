@@ -240,18 +240,18 @@ public class NetworkPlayer : Photon.PunBehaviour
 	{
 		if (!m_RotationModel.SynchronizeEnabled) return;
 		// Only the Y angle comes from the network.
-		Quaternion get = Quaternion.Euler (new Vector3 (playerTransform.localEulerAngles.x, 
+		Quaternion netRotation = Quaternion.Euler (new Vector3 (playerTransform.localEulerAngles.x, 
 		                                                m_RotationControl.GetYRotation (playerTransform.localEulerAngles.y), 
 		                                                playerTransform.localEulerAngles.z));
 		// The blend fraction is deltaTime * rotSpeed. With rotSpeed 10 at 60 fps, about 0.17 of
 		// the remaining gap closes each frame.
-		playerTransform.localRotation = Quaternion.Lerp (playerTransform.localRotation, get
+		playerTransform.localRotation = Quaternion.Lerp (playerTransform.localRotation, netRotation
 		                                           	  , Time.deltaTime * m_RotationModel.rotSpeed);
 		
 		// The remaining angle is scaled by 1/60, so a 30° gap gives 0.5. The sign is the way of
 		// the shorter turn between the two Y angles.
-		m_TurnAmount = Quaternion.Angle(playerTransform.localRotation, get)/60;
-		m_TurnAmount *= Mathf.DeltaAngle(playerTransform.localRotation.eulerAngles.y, get.eulerAngles.y) >= 0 ? 1 : -1;
+		m_TurnAmount = Quaternion.Angle(playerTransform.localRotation, netRotation)/60;
+		m_TurnAmount *= Mathf.DeltaAngle(playerTransform.localRotation.eulerAngles.y, netRotation.eulerAngles.y) >= 0 ? 1 : -1;
 		
 		// The spine eases toward the received angle at a fixed rate of 5 per second.
 		locoAbility.vSpineAngle = Mathf.LerpAngle (locoAbility.vSpineAngle, vSpineAngle

@@ -162,14 +162,14 @@ public class PlayerInventory : MonoBehaviour {
 
 	void SelectItem(int index, bool hardSet = false)
 	{
-		int tempIndex = currIndex;
-		bool hasArmed = armState == 0;
+		int previousIndex = currIndex;
+		bool wasUnarmed = armState == 0;
 
 		if(isMine)
 			Manager<SlideSelector>.GetInstance().SetSelectorIndex(index);
 
 		//UnEquip the previous item if it is not the fist
-		if(tempIndex != 0) itemProxy[pInventory[tempIndex].ID].Equip(false, hardSet, (index == 0 ? true: false));
+		if(previousIndex != 0) itemProxy[pInventory[previousIndex].ID].Equip(false, hardSet, (index == 0 ? true: false));
 
 		if(index > 0)
 		{
@@ -192,7 +192,7 @@ public class PlayerInventory : MonoBehaviour {
 		currID = currentItem.ID;
 		motionController.SetAttribute(MotionController.MecanimAttribute.WeaponIndex, armState);
 		
-		if(hasArmed && armState == 0) return;
+		if(wasUnarmed && armState == 0) return;
 
 		if(armState == 0)
 		{
