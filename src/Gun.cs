@@ -89,9 +89,7 @@ public class Gun : MonoBehaviour {
 	}
 
 	public virtual bool Fire(){
-		bool returnFire = false;
-		
-		return returnFire;
+		return false;
 	}
 	
 	public void proxyFire(){
@@ -116,7 +114,7 @@ public class Gun : MonoBehaviour {
 			// The probe starts 0.75 behind the muzzle and reaches 0.2 past it. A hit there means
 			// the barrel is against a surface: an impact effect is shown and no bullet spawns.
 			if (Physics.Raycast (shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward,
-			                   out hit, checkLenght, (int)ImpactManager.Instance.bulletLayerMask)) {
+			                   out hit, checkLenght, ImpactManager.Instance.bulletLayerMask)) {
 				LocalHit (hit);
 				
 				Debug.DrawRay (shootPoint.position - shootPoint.forward * 0.75f, shootPoint.forward * checkLenght, Color.green, 1f);
@@ -131,14 +129,14 @@ public class Gun : MonoBehaviour {
 
 				Vector3 direction = Vector3.zero;
 
-				Transform tempTransform = null;
+				Transform farAimTarget = null;
 
-				if(Physics.Raycast(ray, out hit, 40f, (int)ImpactManager.Instance.bulletLayerMask)){
+				if(Physics.Raycast(ray, out hit, 40f, ImpactManager.Instance.bulletLayerMask)){
 					direction = (hit.point - shootPoint.position).normalized;
 				}else{
-					tempTransform = CameraRig.GetInstance().getFarAimTarget();
-					Vector3 newOffsetLoc = tempTransform.localPosition + dirOffset;
-					direction = (tempTransform.TransformPoint(newOffsetLoc) - shootPoint.position).normalized;
+					farAimTarget = CameraRig.GetInstance().getFarAimTarget();
+					Vector3 newOffsetLoc = farAimTarget.localPosition + dirOffset;
+					direction = (farAimTarget.TransformPoint(newOffsetLoc) - shootPoint.position).normalized;
 				}
 
 				Quaternion shootRot = Quaternion.LookRotation(direction);

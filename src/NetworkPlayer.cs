@@ -162,7 +162,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 	{
 		// An unknown model index leaves hasInitProxy false, so this proxy ignores all later events
 		// and updates.
-		if (charIndex >= System.Linq.Enumerable.Count(Manager<CharacterManager>.GetInstance().characterObject))
+		if (charIndex >= Manager<CharacterManager>.GetInstance().characterObject.Count)
 			return;
 
 		// This creates the model. The motion controller, locomotive ability and transform exist
@@ -240,18 +240,18 @@ public class NetworkPlayer : Photon.PunBehaviour
 	{
 		if (!m_RotationModel.SynchronizeEnabled) return;
 		// Only the Y angle comes from the network.
-		Quaternion get = Quaternion.Euler (new Vector3 (playerTransform.localEulerAngles.x, 
+		Quaternion netRotation = Quaternion.Euler (new Vector3 (playerTransform.localEulerAngles.x, 
 		                                                m_RotationControl.GetYRotation (playerTransform.localEulerAngles.y), 
 		                                                playerTransform.localEulerAngles.z));
 		// The blend fraction is deltaTime * rotSpeed. With rotSpeed 10 at 60 fps, about 0.17 of
 		// the remaining gap closes each frame.
-		playerTransform.localRotation = Quaternion.Lerp (playerTransform.localRotation, get
+		playerTransform.localRotation = Quaternion.Lerp (playerTransform.localRotation, netRotation
 		                                           	  , Time.deltaTime * m_RotationModel.rotSpeed);
 		
 		// The remaining angle is scaled by 1/60, so a 30° gap gives 0.5. The sign is the way of
 		// the shorter turn between the two Y angles.
-		m_TurnAmount = Quaternion.Angle(playerTransform.localRotation, get)/60;
-		m_TurnAmount *= Mathf.DeltaAngle(playerTransform.localRotation.eulerAngles.y, get.eulerAngles.y) >= 0 ? 1 : -1;
+		m_TurnAmount = Quaternion.Angle(playerTransform.localRotation, netRotation)/60;
+		m_TurnAmount *= Mathf.DeltaAngle(playerTransform.localRotation.eulerAngles.y, netRotation.eulerAngles.y) >= 0 ? 1 : -1;
 		
 		// The spine eases toward the received angle at a fixed rate of 5 per second.
 		locoAbility.vSpineAngle = Mathf.LerpAngle (locoAbility.vSpineAngle, vSpineAngle
@@ -300,7 +300,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
     public void Revive(Vector3 position)
     {
-		byte code = 22;
+		byte code = (byte)PlayerNetworkEvents.Revive;
 		if(isDisabled)
 		{
 			isDisabled = false;
@@ -323,7 +323,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
     public void OnDamage(float amount)
     {
-		byte code = 20;
+		byte code = (byte)PlayerNetworkEvents.OnDamage;
 		// The byte cast drops the fraction, so 12.5 is sent as 12. Receivers only log the value.
 		byte[] content = new byte[1]{(byte)amount};
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
@@ -331,7 +331,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
 	public void OnDeath(int deadOrAlive)
 	{
-		byte code = 21;
+		byte code = (byte)PlayerNetworkEvents.OnDead;
 
 		_isDead = true;
 		playerController.Disable (true);
@@ -343,7 +343,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 
 	void AimEvent(int var)
 	{
-		byte code = 13;
+		byte code = (byte)PlayerNetworkEvents.AimEvent;
 		// Any nonzero value means aiming.
 		bool content = var == 0 ? false : true;
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
@@ -357,7 +357,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 	
 	void StateEvent(int var)
 	{
-		byte code = 10;
+		byte code = (byte)PlayerNetworkEvents.StateChange;
 		// The state value is sent as a single byte.
 		byte[] content = new byte[1] {(byte)var};
 		myPhotonView.RPC ("OnEvent", PhotonTargets.Others, code, content);
@@ -369,21 +369,21 @@ public class NetworkPlayer : Photon.PunBehaviour
 	
 	void DodgeEvent(int var)
 	{
-		byte code = 12;
+		byte code = (byte)PlayerNetworkEvents.DodgeEvent;
 		byte[] content = new byte[1] {(byte)var};
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
 	}
 	
 	void StopEvent(int var)
 	{
-		byte code = 17;
+		byte code = (byte)PlayerNetworkEvents.StopEvent;
 		byte[] content = new byte[1] {(byte)var};
 		
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
 	}
 
 	void SwitchEvent (int currentWeapon){
-		byte code = 19;
+		byte code = (byte)PlayerNetworkEvents.WeaponSwitchEvent;
 		byte[] content = new byte[1] {(byte)currentWeapon};
 
 		myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, content);
@@ -391,13 +391,13 @@ public class NetworkPlayer : Photon.PunBehaviour
 	
 	void FireEvent(int var)
 	{
-		byte code = 16;
+		byte code = (byte)PlayerNetworkEvents.FireEvent;
 		myPhotonView.RPC ("OnEvent", PhotonTargets.Others, code, null);
 	}
 	
 	void ReloadEvent(int var)
 	{
-		byte code = 18;
+		byte code = (byte)PlayerNetworkEvents.ReloadEvent;
 		myPhotonView.RPC ("OnEvent", PhotonTargets.Others, code, null);
 	}
 	
@@ -474,7 +474,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 			case PlayerNetworkEvents.OnDamage:
 				byte[] dam = content as byte[];
 				if (dam == null || dam.Length == 0) break;
-				Debug.Log ("Damage: "+(int)dam[0]);
+				Debug.Log ("Damage: "+dam[0]);
 				break;
 			case PlayerNetworkEvents.OnDead:
 				_isDead = true;
