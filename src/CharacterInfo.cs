@@ -104,7 +104,7 @@ public class CharacterInfo : MonoBehaviour {
     public void SetSkin(int Index, int bodyMat, int beardMat) {
 
         //set Body Material
-        bodyRenderer.material = Manager<CharacterManager>.GetInstance().characterObject[Index].materials[bodyMat].bodyMat;
+        bodyRenderer.material = CharacterManager.GetInstance().characterObject[Index].materials[bodyMat].bodyMat;
 
         if (beardMat > -1) {
 
@@ -113,11 +113,11 @@ public class CharacterInfo : MonoBehaviour {
             if (beardRenderer != null && beardRenderer.materials.Length > 1)
             {
                 Material[] beardMaterials = beardRenderer.materials;
-                beardMaterials[1] = Manager<CharacterManager>.GetInstance().characterObject[Index].materials[bodyMat].beardMat;
+                beardMaterials[1] = CharacterManager.GetInstance().characterObject[Index].materials[bodyMat].beardMat;
                 beardRenderer.materials = beardMaterials;
             }
             else if (beardRenderer != null)
-                beardRenderer.material = Manager<CharacterManager>.GetInstance().characterObject[Index].materials[bodyMat].beardMat;
+                beardRenderer.material = CharacterManager.GetInstance().characterObject[Index].materials[bodyMat].beardMat;
         }
 
     }

@@ -33,14 +33,14 @@ public class DeathAbility : Ability {
         
 
         //play death
-        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DeathAnim(), 0.2f, anim_MotionLayer);
+        motionController.crossFade(MecanimHashHandler.GetInstance().DeathAnim(), 0.2f, anim_MotionLayer);
 
 
     }
     protected override void AbilityDisabled()
     {
         // A zero blend snaps straight to the base state.
-        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().getMovementState(MecanimHashHandler.MoveState.baseState), 0f, anim_MotionLayer);
+        motionController.crossFade(MecanimHashHandler.GetInstance().getMovementState(MecanimHashHandler.MoveState.baseState), 0f, anim_MotionLayer);
 
         if (hadIk)
         {

@@ -24,7 +24,7 @@ public class DodgeAbility : Ability {
         // Invoke finds the method by name, so this string must match ExitDode exactly.
         Invoke("ExitDode", dTime);
 
-        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(), 0.2f, anim_MotionLayer);
+        motionController.crossFade(MecanimHashHandler.GetInstance().DodgeAnim(), 0.2f, anim_MotionLayer);
         
         motionController.applyRootMotion(true);
     }

@@ -102,30 +102,30 @@ public class ImpactManager : Manager<ImpactManager>
 	/*Static Functions*/
 	public static void SpawnBulletHitEffect(Vector3 position, Vector3 normal, string pMat, Transform hitTransform, bool replicate = false)
 	{
-		if(Manager<ImpactManager>.Instance.impactObjects.ContainsKey(pMat))
+		if(ImpactManager.Instance.impactObjects.ContainsKey(pMat))
 		{
 			if (replicate)
 			{
-				Manager<ImpactManager>.Instance.myView.RPC("NetSpawnBulletHitEffect", PhotonTargets.Others, position, normal,
-					Manager<ImpactManager>.Instance.impactObjects[pMat].netID);
+				ImpactManager.Instance.myView.RPC("NetSpawnBulletHitEffect", PhotonTargets.Others, position, normal,
+					ImpactManager.Instance.impactObjects[pMat].netID);
 			}
 
-			if(Manager<ImpactManager>.Instance.impactObjects[pMat].decals.Length > 0)
+			if(ImpactManager.Instance.impactObjects[pMat].decals.Length > 0)
 			{
-				if (Manager<ImpactManager>.Instance.impactObjects[pMat].hitEffects.Length > 0)
+				if (ImpactManager.Instance.impactObjects[pMat].hitEffects.Length > 0)
 				{
-					int decalRand = Random.Range(0, Manager<ImpactManager>.Instance.impactObjects[pMat].decals.Length);
-					int hitRand = Random.Range(0, Manager<ImpactManager>.Instance.impactObjects[pMat].hitEffects.Length);
-					int soundRand = Random.Range(0, Manager<ImpactManager>.Instance.impactObjects[pMat].sound.Length);
+					int decalRand = Random.Range(0, ImpactManager.Instance.impactObjects[pMat].decals.Length);
+					int hitRand = Random.Range(0, ImpactManager.Instance.impactObjects[pMat].hitEffects.Length);
+					int soundRand = Random.Range(0, ImpactManager.Instance.impactObjects[pMat].sound.Length);
 					
 					Quaternion normalRotation = Quaternion.FromToRotation(Vector3.forward, normal);
 					Quaternion decalRotate = Quaternion.LookRotation(-normal);
-					Transform newDecal = PoolManager.Spawn(Manager<ImpactManager>.Instance.impactObjects[pMat].decals[decalRand], position, decalRotate).transform;
-					Transform newHit = PoolManager.Spawn(Manager<ImpactManager>.Instance.impactObjects[pMat].hitEffects[hitRand], position, normalRotation).transform;
+					Transform newDecal = PoolManager.Spawn(ImpactManager.Instance.impactObjects[pMat].decals[decalRand], position, decalRotate).transform;
+					Transform newHit = PoolManager.Spawn(ImpactManager.Instance.impactObjects[pMat].hitEffects[hitRand], position, normalRotation).transform;
 					AudioSource hitSound = newHit.GetComponent<AudioSource>();
-					if (Manager<ImpactManager>.Instance.impactObjects[pMat].sound.Length > 0)
+					if (ImpactManager.Instance.impactObjects[pMat].sound.Length > 0)
 					{
-						hitSound.clip = Manager<ImpactManager>.Instance.impactObjects[pMat].sound[soundRand];
+						hitSound.clip = ImpactManager.Instance.impactObjects[pMat].sound[soundRand];
 						SoundManager.PlaySound(hitSound);
 					}
 				}

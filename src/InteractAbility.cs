@@ -70,7 +70,7 @@ public class InteractAbility : Ability {
             case(InteractType.Book):
                 motionController.ResetALL();
                 cameraRig.SetCameraOffset(cameraOffset);
-                motionController.crossFade(Manager<MecanimHashHandler>.Instance.getStandMoveState(0), 0.1f, 0);
+                motionController.crossFade(MecanimHashHandler.Instance.getStandMoveState(0), 0.1f, 0);
                 break;
             case(InteractType.Door):
                 break;

@@ -132,7 +132,7 @@ public class LocomotiveAbility : Ability
 
     protected override void Init()
     {
-        mecHash = Manager<MecanimHashHandler>.GetInstance();
+        mecHash = MecanimHashHandler.GetInstance();
         locoEvents = new LocomotiveEvents();
         animationData = mecHash.playerHash;
         spine = motionController.getBoneTransform(HumanBodyBones.Spine).GetChild(0);
@@ -558,7 +558,7 @@ public class LocomotiveAbility : Ability
         // Invoke resolves by method name, so renaming EndDodge breaks the callback silently.
         Invoke("EndDodge", dTime);
 
-        motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(),0.2f, anim_MotionLayer, 0f);
+        motionController.crossFade(MecanimHashHandler.GetInstance().DodgeAnim(),0.2f, anim_MotionLayer, 0f);
         motionController.applyRootMotion(true);
     }
 
@@ -737,7 +737,7 @@ public class LocomotiveAbility : Ability
         playerInventory.AimWeapon(false);
 
         if (isOwner)
-            Manager<GameMenu>.Instance.crossHair.ShowCrosshair(false);
+            GameMenu.Instance.crossHair.ShowCrosshair(false);
     }
 
     #endregion

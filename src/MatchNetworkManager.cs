@@ -42,7 +42,7 @@ public class MatchNetworkManager : Manager<MatchNetworkManager>
 		{
 			localPlayer = player;
 			player.GetComponent<PlayerController>().InitializeController(_team);
-			Manager<GameMenu>.Instance.OpenPage(GameMenuSpace.Pages.SpawnMenu, 0);
+			GameMenu.Instance.OpenPage(GameMenuSpace.Pages.SpawnMenu, 0);
 		}
 		else
 		{

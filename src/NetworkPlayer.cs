@@ -42,7 +42,7 @@ public class NetworkPlayer : Photon.PunBehaviour
     public void Start()
     {
 		//add new player to manager's reference list
-		if(Manager<GameManager>.Instance.isMultiplayer)
+		if(GameManager.Instance.isMultiplayer)
 		{
 			// The owner ID is the key other code uses to find this player, for example when a
 			// revived proxy looks up its team.
@@ -62,7 +62,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 		playerInventory = GetComponent<PlayerInventory>();
 		playerController = GetComponent<PlayerController>();
 		dmReceiver = GetComponent<DamageReceiver>();
-		mecHash = Manager<MecanimHashHandler>.GetInstance();
+		mecHash = MecanimHashHandler.GetInstance();
         myPhotonView = photonView;
     }
 
@@ -137,15 +137,15 @@ public class NetworkPlayer : Photon.PunBehaviour
 	private void OpenSpawnPage()
 	{
 		if (isDisabled) return;
-		Manager<GameMenu>.Instance.OpenPage(GameMenuSpace.Pages.SpawnMenu, 0);
+		GameMenu.Instance.OpenPage(GameMenuSpace.Pages.SpawnMenu, 0);
 	}
 
     [PunRPC] public void getState(int callerID)
     {
         // Runs on the owner. The argument order must match the InitializeState parameters exactly.
         // Crouch is sent as 0 and anything else as 1.
-        byte pWep     	= (byte)Manager<WeaponManager>.GetInstance().selectedIndex.primarySelection;
-        byte sWep     	= (byte)Manager<WeaponManager>.GetInstance().selectedIndex.secondarySelection;
+        byte pWep     	= (byte)WeaponManager.GetInstance().selectedIndex.primarySelection;
+        byte sWep     	= (byte)WeaponManager.GetInstance().selectedIndex.secondarySelection;
         byte currWep  	= (byte)playerInventory.currIndex;
         byte standCrouch = locoAbility.state == LocomotiveAbility.CharacterState.Crouch ? (byte)0 : (byte)1;
         bool aim         = locoAbility.isAiming;
@@ -162,7 +162,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 	{
 		// An unknown model index leaves hasInitProxy false, so this proxy ignores all later events
 		// and updates.
-		if (charIndex >= Manager<CharacterManager>.GetInstance().characterObject.Count)
+		if (charIndex >= CharacterManager.GetInstance().characterObject.Count)
 			return;
 
 		// This creates the model. The motion controller, locomotive ability and transform exist
@@ -177,7 +177,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 		if (dead) 
 		{
 			_isDead = true;
-			motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DeathAnim(),.2f);
+			motionController.crossFade(MecanimHashHandler.GetInstance().DeathAnim(),.2f);
 			motionController.crossFade(mecHash.getStandMoveState(0f),.1f);
 			hasInitProxy = true;
 			return;
@@ -318,7 +318,7 @@ public class NetworkPlayer : Photon.PunBehaviour
         myPhotonView.RPC("OnEvent", PhotonTargets.Others, code, position);
         dmReceiver.Revive();
 		playerController.Revive ();
-		Manager<GameMenu>.Instance.OpenPage(GameMenuSpace.Pages.GamePlayMenu, 0);
+		GameMenu.Instance.OpenPage(GameMenuSpace.Pages.GamePlayMenu, 0);
     }
 
     public void OnDamage(float amount)
@@ -420,7 +420,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 				break;
 			
 			case PlayerNetworkEvents.DodgeEvent:
-				motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DodgeAnim(),.2f);
+				motionController.crossFade(MecanimHashHandler.GetInstance().DodgeAnim(),.2f);
 				break;
 				
 			case PlayerNetworkEvents.SprintEvent:
@@ -478,7 +478,7 @@ public class NetworkPlayer : Photon.PunBehaviour
 				break;
 			case PlayerNetworkEvents.OnDead:
 				_isDead = true;
-				motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().DeathAnim(),.2f);
+				motionController.crossFade(MecanimHashHandler.GetInstance().DeathAnim(),.2f);
 				motionController.crossFade(mecHash.getStandMoveState(0f),.1f);
 				break;
 				
@@ -518,7 +518,7 @@ public class NetworkPlayer : Photon.PunBehaviour
                 ProxyStateChange(true, false);
                 playerTransform.position = (Vector3)content;
                 // A crossfade time of 0 snaps straight to the base state.
-                motionController.crossFade(Manager<MecanimHashHandler>.GetInstance().getMovementState(MecanimHashHandler.MoveState.baseState), 0);
+                motionController.crossFade(MecanimHashHandler.GetInstance().getMovementState(MecanimHashHandler.MoveState.baseState), 0);
                 dmReceiver.Revive();
                 break;
 				

@@ -86,13 +86,13 @@ public class PlayerController : MonoBehaviour
     //initialize the controller
 	public void InitializeController(OneShotMP.Team pTeam = OneShotMP.Team.None)
 	{
-		int selectIndex = Manager<CharacterManager>.GetInstance().selectedIndex;
+		int selectIndex = CharacterManager.GetInstance().selectedIndex;
 		// selectedIndex picks the chosen character entry, and its modelIndex indexes
 		// characterObject.
-		ModelIndex = Manager<CharacterManager>.GetInstance().allCharacters[selectIndex].modelIndex;
-		skinIndex  = Manager<CharacterManager>.GetInstance().allCharacters[selectIndex].matIndex;
+		ModelIndex = CharacterManager.GetInstance().allCharacters[selectIndex].modelIndex;
+		skinIndex  = CharacterManager.GetInstance().allCharacters[selectIndex].matIndex;
 		beardIndex = -1;
-		GameObject chara = Manager<CharacterManager>.GetInstance().characterObject[ModelIndex].playerGO;
+		GameObject chara = CharacterManager.GetInstance().characterObject[ModelIndex].playerGO;
 		myTransform = Instantiate (chara).transform;
 		myTransform.parent = transformHolder;
 		myTransform.localPosition = Vector3.zero;
@@ -127,7 +127,7 @@ public class PlayerController : MonoBehaviour
 		skinIndex = _skinIndex;
 		beardIndex = -1;
 
-		GameObject chara = Manager<CharacterManager>.GetInstance().characterObject[ModelIndex].playerGO;
+		GameObject chara = CharacterManager.GetInstance().characterObject[ModelIndex].playerGO;
 		myTransform = Instantiate (chara).transform;
 
         myTransform.parent = transformHolder;
@@ -314,7 +314,7 @@ public class PlayerController : MonoBehaviour
     private void OnDeath()
     {
         // Damage and death are forwarded only in multiplayer, where a NetworkPlayer is kept.
-        if (Manager<GameManager>.Instance.isMultiplayer)
+        if (GameManager.Instance.isMultiplayer)
         {
             netPlayer.OnDeath(0);
         }
@@ -322,7 +322,7 @@ public class PlayerController : MonoBehaviour
 
     private void OnDamage(float amount)
     {
-        if (Manager<GameManager>.Instance.isMultiplayer)
+        if (GameManager.Instance.isMultiplayer)
         {
             netPlayer.OnDamage(amount);
         }

@@ -36,13 +36,13 @@ public class PlayerInventory : MonoBehaviour {
 
 	public void InitializeInventory(MotionController motion, PlayerController charP)
 	{
-		ivenManager = Manager<WeaponInventoryManager>.GetInstance();
+		ivenManager = WeaponInventoryManager.GetInstance();
 		itemProxy = new Dictionary<string, WeaponObject>();
 		ivenEvents = new InventoryEvents();
 
 		myPhotonView = GetComponent<PhotonView>();
 		characterInfo = charP.myTransform.GetComponent<CharacterInfo>();
-		mecHash = Manager<MecanimHashHandler>.GetInstance();
+		mecHash = MecanimHashHandler.GetInstance();
 
 		isMine = myPhotonView.isMine;
 		currentItem = null;
@@ -60,16 +60,16 @@ public class PlayerInventory : MonoBehaviour {
 		if(myPhotonView.isMine)
 		{
 			//3. Get the primary from Weapon Manager
-		    AddItem(1, Manager<WeaponManager>.GetInstance().selectedWeapons.primarySelection);
+		    AddItem(1, WeaponManager.GetInstance().selectedWeapons.primarySelection);
 
 			//4. Get the secondary from Weapon Manager
-		    AddItem(2, Manager<WeaponManager>.GetInstance().selectedWeapons.secondarySelection);
+		    AddItem(2, WeaponManager.GetInstance().selectedWeapons.secondarySelection);
 
 			GenerateProxyObject(true);
 			SelectItem(0);
 
-			Manager<SlideSelector>.Instance.onSelectorChange += OnSelectorChange;
-			Manager<SlideSelector>.Instance.onTap += OnSelectorTap;
+			SlideSelector.Instance.onSelectorChange += OnSelectorChange;
+			SlideSelector.Instance.onTap += OnSelectorTap;
 		}
 	}
 
@@ -81,8 +81,8 @@ public class PlayerInventory : MonoBehaviour {
 		//4. Get the secondary from Weapon Manager
 		AddItem(2, sWep);
 
-		GenerateProxyObject(false, Manager<WeaponManager>.GetInstance().primaryWeapons.FindIndex(w => w.wepData.weaponID == pWep),
-			Manager<WeaponManager>.GetInstance().secondaryWeapons.FindIndex(w => w.wepData.weaponID == sWep));
+		GenerateProxyObject(false, WeaponManager.GetInstance().primaryWeapons.FindIndex(w => w.wepData.weaponID == pWep),
+			WeaponManager.GetInstance().secondaryWeapons.FindIndex(w => w.wepData.weaponID == sWep));
 	}
 
 	public void Update () 
@@ -166,7 +166,7 @@ public class PlayerInventory : MonoBehaviour {
 		bool wasUnarmed = armState == 0;
 
 		if(isMine)
-			Manager<SlideSelector>.GetInstance().SetSelectorIndex(index);
+			SlideSelector.GetInstance().SetSelectorIndex(index);
 
 		//UnEquip the previous item if it is not the fist
 		if(previousIndex != 0) itemProxy[pInventory[previousIndex].ID].Equip(false, hardSet, (index == 0 ? true: false));
@@ -184,7 +184,7 @@ public class PlayerInventory : MonoBehaviour {
 			currentProxyItem = null;
 			motionController.UseHand_IK(false, true);
 			if(isMine) 
-				Manager<SlideSelector>.GetInstance().ShowAmmoCount(false);
+				SlideSelector.GetInstance().ShowAmmoCount(false);
 		}
 
 		currentItem = pInventory[index];
@@ -216,19 +216,19 @@ public class PlayerInventory : MonoBehaviour {
 		}
 		itemProxy.Clear();
 		int[] selectedIndex = new int[2];
-		selectedIndex[0] = pWep < 0 ? Manager<WeaponManager>.GetInstance().selectedIndex.primarySelection : pWep;
-		selectedIndex[1] = sWep < 0 ? Manager<WeaponManager>.GetInstance().selectedIndex.secondarySelection : sWep;
+		selectedIndex[0] = pWep < 0 ? WeaponManager.GetInstance().selectedIndex.primarySelection : pWep;
+		selectedIndex[1] = sWep < 0 ? WeaponManager.GetInstance().selectedIndex.secondarySelection : sWep;
 
 		for(int x = 0; x < 2 ; x++)
 		{
 			WeaponItem wep = pInventory[x+1];
 			WeaponType currWepType = WeaponType.Unarmed;
 			
-			currWepType = (x == 0 ? Manager<WeaponManager>.GetInstance().primaryWeapons[selectedIndex[x]].weaponType: 
-				Manager<WeaponManager>.GetInstance().secondaryWeapons[selectedIndex[x]].weaponType);
+			currWepType = (x == 0 ? WeaponManager.GetInstance().primaryWeapons[selectedIndex[x]].weaponType: 
+				WeaponManager.GetInstance().secondaryWeapons[selectedIndex[x]].weaponType);
 
 			//Get the weapon GO
-			GameObject weaponGameObject = Manager<WeaponManager>.GetInstance().GetWeapon(selectedIndex[x], (x == 0));
+			GameObject weaponGameObject = WeaponManager.GetInstance().GetWeapon(selectedIndex[x], (x == 0));
 
 			WeaponObject newWep = Instantiate(weaponGameObject).GetComponent<WeaponObject>();
 
@@ -241,7 +241,7 @@ public class PlayerInventory : MonoBehaviour {
 		}
 
 		if(_isMine)
-			Manager<SlideSelector>.GetInstance().InitializeSelectorImage(selectedIndex[0], selectedIndex[1]);
+			SlideSelector.GetInstance().InitializeSelectorImage(selectedIndex[0], selectedIndex[1]);
 	}
 
 	public int ClampLoop(int currVal, int min, int max)
@@ -295,8 +295,8 @@ public class PlayerInventory : MonoBehaviour {
 	//Generate Proxy through accessing layer wep slots
 	public void generateProxy(int pWep, int sWep, int currWep)
 	{
-		AddItem(1, Manager<WeaponManager>.GetInstance().GetWeaponID(pWep, true));
-		AddItem(2, Manager<WeaponManager>.GetInstance().GetWeaponID(sWep, false));
+		AddItem(1, WeaponManager.GetInstance().GetWeaponID(pWep, true));
+		AddItem(2, WeaponManager.GetInstance().GetWeaponID(sWep, false));
 
 		GenerateProxyObject(false, pWep, sWep);
 		SelectItem(currWep);

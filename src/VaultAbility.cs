@@ -370,7 +370,7 @@ public class VaultAbility : Ability
                 animIndex++;
                 if (animIndex < currentMecanim.matchMotions.Count)
                 {
-                    MecanimHashHandler handler = Manager<MecanimHashHandler>.GetInstance();
+                    MecanimHashHandler handler = MecanimHashHandler.GetInstance();
                     animationHash = handler.mecHash[currentMecanim.matchMotions[animIndex].AnimName];
                     currMotion = currentMecanim.matchMotions[animIndex];
                     motionController.crossFade(animationHash, 0.1f, currentMecanim.matchMotions[animIndex].startOffset);
@@ -418,7 +418,7 @@ public class VaultAbility : Ability
         playerRotation = myTransform.rotation;
         playerController.EnableController(false);
 
-        MecanimHashHandler handler = Manager<MecanimHashHandler>.GetInstance();
+        MecanimHashHandler handler = MecanimHashHandler.GetInstance();
 
         animIndex = 0;
 
